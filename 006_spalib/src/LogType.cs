@@ -1,0 +1,3 @@
+namespace spalib {
+	public enum LogType { Verbose, Info, Warning, Error, Off };
+}

@@ -1,0 +1,4 @@
+namespace spalib.scorecard
+{
+	public enum ScorecardColors { ScorecardGreen, ScorecardYellow, ScorecardRed };
+}
