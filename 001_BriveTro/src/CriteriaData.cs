@@ -15,7 +15,8 @@ namespace BriveTro
         /// </summary>
         GreaterThan,
         LessThan,
-        EqualTo
+        EqualTo,
+        less = LessThan
     }
 
     /// <summary>
@@ -28,7 +29,8 @@ namespace BriveTro
         Days,
         Weeks,
         Months,
-        Years
+        Years,
+        DUNITS_DAYS = Days
     }
 
     /// <summary>

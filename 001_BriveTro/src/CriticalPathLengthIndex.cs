@@ -102,8 +102,9 @@ namespace BriveTro
         /// This method performs the actual calculation of the criteria.
         /// </summary>
         /// <param name="project">The project to calculate the criteria on</param>
+        /// <param name="filteredTasks">Not used: the paths run through all the project's tasks</param>
         /// <returns>True on error else false</returns>
-        public bool PerformCalculation(MSProject.Project project)
+        public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> filteredTasks)
         {
             tasks = project.Tasks;
             // Arrays are indexed by UniqueID and sized NumberOfTasks + 1, so slot 0 is unused. A
@@ -526,6 +527,11 @@ namespace BriveTro
         public string AdditionalInformation()
         {
             return "";
+        }
+
+        public ScoreType CriteriaScoreType()
+        {
+            return ScoreType.Percentage;
         }
     }
 }

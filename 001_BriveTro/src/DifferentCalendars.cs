@@ -11,7 +11,7 @@ namespace BriveTro
     /// Counts non-summary tasks whose calendar differs from the first non-summary task's calendar.
     /// The score is that raw count.
     /// </summary>
-    public class DifferentCalendars
+    public class DifferentCalendars : IBriveTro
     {
         private int matchCount;
         private int totalCount;

@@ -11,7 +11,7 @@ namespace BriveTro
     /// Flags tasks whose predecessor text contains a minus sign. The score is a raw count, not a
     /// percentage.
     /// </summary>
-    public class NegativeLag
+    public class NegativeLag : IBriveTro
     {
         private int matchCount;
         private int totalCount;

@@ -111,16 +111,13 @@ namespace BriveTro
                                 
                                 if (predTask != null)
                                 {  
-                                    // The test reads the task's own actual finish, not predTask's.
-                                    // So allPredecessorsCompleted only tells whether this task is
-                                    // unfinished, and it does so for each predecessor.
-                                    if (actualFinish == DateTime.MinValue)
+                                    if (utils.GetProjectActualFinish(predTask) == DateTime.MinValue)
                                         allPredecessorsCompleted = false;
                                 }
                             }
 
-                            // A task that has predecessors is matched here when it is finished and
-                            // has started. The added flag stops it from being counted a second
+                            // A task that has predecessors is matched here when they are all
+                            // finished and it has started. The added flag stops it from being counted a second
                             // time below.
                             if (allPredecessorsCompleted && actualStart != DateTime.MinValue)
                             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MSProject = Microsoft.Office.Interop.MSProject;
 using VeltaRen;
 
 namespace BriveTro

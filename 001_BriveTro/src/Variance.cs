@@ -9,7 +9,7 @@ namespace BriveTro
 	/// Flags tasks whose actual dates differ from the baseline, or from the planned dates where no
 	/// baseline is set, given how far the status date has reached.
 	/// </summary>
-	internal class Variance
+	internal class Variance : IBriveTro
 	{
 		private string lastError = "";
         private List<int> markedTasks = new List<int>();
@@ -47,12 +47,12 @@ namespace BriveTro
 		{
 			bool results = true;
 			Reset();
-			DateTime statusDate = (DateTime)project.StatusDate;
+			DateTime statusDate = DateTime.Now;
 			// Project reports a missing status date as "NA"; the current time then serves as the
 			// cut-off.
-			if (statusDate.ToString() == "NA")
+			if (project.StatusDate.ToString() != "NA")
 			{
-				statusDate = DateTime.Now;
+				statusDate = (DateTime)project.StatusDate;
 			}
 			CriteriaUtils criteriaUtils = new CriteriaUtils();
 
@@ -192,6 +192,11 @@ namespace BriveTro
 		public bool IsCountOnly()
 		{
 			return false;
+		}
+
+		public ScoreType CriteriaScoreType()
+		{
+			return ScoreType.Percentage;
 		}
 	}
 }

@@ -22,7 +22,7 @@ namespace PluginManager
         {
             string pluginDirectory = "";
             pluginDirectory = Assembly.GetExecutingAssembly().CodeBase;
-            pluginDirectory = pluginDirectory.Substring(8);
+            pluginDirectory = new Uri(pluginDirectory).LocalPath.Replace('\\', '/');
             pluginDirectory = pluginDirectory.Substring(0, pluginDirectory.LastIndexOf('/'));
             pluginDirectory = pluginDirectory.Replace('/', '\\');
             pluginDirectory = pluginDirectory + '\\' + @"Plugins";

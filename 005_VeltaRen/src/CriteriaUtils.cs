@@ -4,6 +4,7 @@ using System.Reflection;
 using MSProject = Microsoft.Office.Interop.MSProject;
 using FieldCommon;
 using PluginManager;
+using BriveTro;
 
 namespace VeltaRen
 {
@@ -128,8 +129,8 @@ namespace VeltaRen
     private string GetSPALocation()
     {
       string path = Assembly.GetExecutingAssembly().CodeBase;
-      // It will start with file:///, strip that.
-      path = path.Substring(8);
+      // It is a file:/// URI; take its local path.
+      path = new Uri(path).LocalPath.Replace('\\', '/');
       // Find the last / and keep everything before it.
       path = path.Substring(0, path.LastIndexOf('/'));
       // Replace the / with \
