@@ -6,6 +6,7 @@ namespace spalib.scorecard
   using System.Data.SqlClient;
 
   using VeltaRen;
+  using MSProject = Microsoft.Office.Interop.MSProject;
 
   public class ScoringEngine
   {

@@ -1,0 +1,47 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace Tests
+{
+    /// <summary>Answers the windows a call opens, as a user would: while the call runs, a timer
+    /// offers every open form to the answer until it returns true.</summary>
+    static class Dialogs
+    {
+        public static void Answer(Func<Form, bool> answer, Action call)
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    if (form.Visible && answer(form))
+                        return;
+                }
+            };
+            timer.Start();
+            try { call(); }
+            finally { timer.Dispose(); }
+        }
+
+        /// <summary>Clicks the button with this text on the form, if it has one.</summary>
+        public static bool Click(Form form, string text)
+        {
+            Button button = All(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == text && b.Enabled);
+            if (button == null)
+                return false;
+            button.PerformClick();
+            return true;
+        }
+
+        public static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                    yield return grandChild;
+            }
+        }
+    }
+}
