@@ -11,13 +11,21 @@ namespace Tests
         public static void Answer(Func<Form, bool> answer, Action call)
         {
             Timer timer = new Timer { Interval = 50 };
+            bool busy = false;
             timer.Tick += delegate
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                if (busy)
+                    return;
+                busy = true;
+                try
                 {
-                    if (form.Visible && answer(form))
-                        return;
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    {
+                        if (form.Visible && answer(form))
+                            return;
+                    }
                 }
+                finally { busy = false; }
             };
             timer.Start();
             try { call(); }
@@ -32,6 +40,15 @@ namespace Tests
                 return false;
             button.PerformClick();
             return true;
+        }
+
+        /// <summary>Saves under this path, if the form is a Save As dialog.</summary>
+        public static bool SaveAs(Form form, string path)
+        {
+            if (form.Text != "Save As")
+                return false;
+            All(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            return Click(form, "Save");
         }
 
         public static System.Collections.Generic.IEnumerable<Control> All(Control parent)

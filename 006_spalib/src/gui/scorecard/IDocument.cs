@@ -1,4 +1,5 @@
 using System.Drawing.Printing;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
 namespace spalib.gui.scorecard {
 	interface IDocument {

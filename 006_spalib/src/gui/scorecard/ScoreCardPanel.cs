@@ -8,9 +8,10 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 
-using Belrovel.Lib;
 using VeltaRen;
-using VeltaRen.Project_Information;
+using MSProject = Microsoft.Office.Interop.MSProject;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
+using Office = Microsoft.Office.Core;
 
 namespace spalib.gui.scorecard
 {

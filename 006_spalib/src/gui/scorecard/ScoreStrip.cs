@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using MSProject;
+using Microsoft.Office.Interop.MSProject;
 using spalib;
 using spalib.gui.scorecard;
 using spalib.scorecard;
