@@ -42,6 +42,20 @@ namespace Tests
             return true;
         }
 
+        /// <summary>Clicks a link label's link.</summary>
+        public static void ClickLink(LinkLabel link)
+        {
+            typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+        }
+
+        /// <summary>The text of a message box.</summary>
+        public static string Message(Form box)
+        {
+            return string.Join("\n", box.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box)).Where(t => !string.IsNullOrEmpty(t)));
+        }
+
         /// <summary>Saves under this path, if the form is a Save As dialog.</summary>
         public static bool SaveAs(Form form, string path)
         {

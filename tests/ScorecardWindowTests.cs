@@ -82,10 +82,7 @@ namespace Tests
             form.score();
             bool returned = false;
             form.ReturnHandler += delegate { returned = true; };
-            LinkLabel link = Strip("Incomplete Tasks").Controls.OfType<LinkLabel>().Single();
-
-            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            Dialogs.ClickLink(Strip("Incomplete Tasks").Controls.OfType<LinkLabel>().Single());
 
             Assert.False(form.Visible);
             Assert.Equal("SPA: Marked Tasks", app.ActiveProject.CurrentFilter);

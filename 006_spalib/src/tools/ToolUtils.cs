@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using VeltaRen;
+using MSProject = Microsoft.Office.Interop.MSProject;
 
 namespace spalib.tools
 {

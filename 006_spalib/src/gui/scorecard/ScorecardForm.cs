@@ -4,6 +4,8 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Windows.Forms;
 
+using spalib.tools.criticalpath;
+using spalib.tools.dependency;
 using MSProject = Microsoft.Office.Interop.MSProject;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
@@ -50,6 +52,8 @@ namespace spalib.gui.scorecard
             buttonExportExcel = AddButton("Export to Excel", delegate { ExportExcel(); });
             buttonExportPowerPoint = AddButton("Export to PowerPoint", delegate { ExportPowerPoint(); });
             toolStrip.Items.Add(new ToolStripSeparator());
+            AddButton("Longest Path Tool", delegate { AddDocument(new LongestPathTool(app)); });
+            AddButton("Dependency Checker", delegate { AddDocument(new DependencyChecker(app)); });
 
             tabDocuments = new TabControl();
             tabDocuments.Dock = DockStyle.Fill;
@@ -68,7 +72,7 @@ namespace spalib.gui.scorecard
 
             Controls.Add(tabDocuments);
             Controls.Add(toolStrip);
-            ClientSize = new Size(800, 600);
+            ClientSize = new Size(960, 640);
             StartPosition = FormStartPosition.CenterScreen;
             Text = Globals.ApplicationTitle;
             FormClosing += delegate { DocumentManager.Instance.RemoveAll(); };
@@ -93,6 +97,7 @@ namespace spalib.gui.scorecard
         /// </summary>
         private void AddDocument(IDocument document)
         {
+            document.InternalName = DocumentManager.Instance.GetUniqueName(document.InternalName);
             DocumentManager.Instance.Add(document);
             Control control = (Control)document;
             control.Dock = DockStyle.Fill;
@@ -158,6 +163,19 @@ namespace spalib.gui.scorecard
             Activate();
             ActiveDocument.Score();
             UpdateDocumentNames();
+        }
+
+        /// <summary>
+        /// Opens a Longest Path Tool and calculates to the selected task, or else to the end of the
+        /// project.
+        /// </summary>
+        public void longestPath()
+        {
+            LongestPathTool tool = new LongestPathTool(app);
+            AddDocument(tool);
+            Show();
+            Activate();
+            tool.calculate(true);
         }
 
         /// <summary>

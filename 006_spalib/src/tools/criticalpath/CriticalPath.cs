@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using MSProject = Microsoft.Office.Interop.MSProject;
 
 namespace spalib.tools.criticalpath
 {
@@ -648,14 +649,14 @@ namespace spalib.tools.criticalpath
         }
 
         /// <summary>
-        /// Turns the date span into duration units at 8 hours of 600 units each per calendar day,
-        /// e.g. 1.5 days gives 7200.
+        /// Turns the date span into minutes at 8 working hours per calendar day, the unit of task
+        /// durations, e.g. 1.5 days gives 720.
         /// </summary>
         private static int calculateDuration(DateTime start, DateTime finish)
         {
             long ticks = finish.Ticks - start.Ticks;
             TimeSpan ti = new TimeSpan(ticks);
-            double retDur = ti.TotalDays * 8.0 * 60.0 * 10.0;
+            double retDur = ti.TotalDays * 8.0 * 60.0;
 
 
             return (int)retDur;

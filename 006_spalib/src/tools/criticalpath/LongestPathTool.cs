@@ -8,7 +8,6 @@ using MSProject = Microsoft.Office.Interop.MSProject;
 
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
-using SPAUtilities;
 using spalib.gui;
 using spalib.gui.scorecard;
 
@@ -654,9 +653,9 @@ namespace spalib.tools.criticalpath {
             html.AppendLine("<p>");
             html.AppendLine("Paths Found: <b>" + this.paths.Count + "</b>");
             html.AppendLine("<br />");
-            // Integer division drops the remainder: a length of 8640 shows 3 days, and 5000 shows
-            // 1.
-            html.AppendLine("Duration: " + (this.cp.LongestPathLength / 2880) + " days.");
+            // The length is in minutes of 8-hour days; integer division drops the remainder: a
+            // length of 1440 shows 3 days, and 1500 shows 3.
+            html.AppendLine("Duration: " + (this.cp.LongestPathLength / 480) + " days.");
             if (showOnePath)
                 html.AppendLine("<br />(Only showing first path)");
             html.AppendLine("<p />");

@@ -9,6 +9,8 @@ using System.Text;
 using System.Windows.Forms;
 using spalib.gui;
 using spalib.gui.scorecard;
+using MSProject = Microsoft.Office.Interop.MSProject;
+using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 
 namespace spalib.tools.dependency {
     /// <summary>
