@@ -41,10 +41,12 @@ namespace Microsoft.Office.Interop.MSProject
         public PjCalculation Calculation { get { return calculation; } }
         public string Caption { get { return ActiveProject == null ? "Microsoft Project" : "Microsoft Project - " + ActiveProject.Name; } }
         public string Version { get; set; }
+        public Microsoft.Office.Core.CommandBars CommandBars { get; private set; }
 
         public _MSProject()
         {
             Version = "12.0";
+            CommandBars = new Microsoft.Office.Core.CommandBars();
         }
 
         /// <summary>Opens a schedule file and makes it the active project.</summary>
@@ -53,6 +55,22 @@ namespace Microsoft.Office.Interop.MSProject
             ActiveProject = new _IProjectDoc(this, name);
             SelectBeginning();
             return true;
+        }
+
+        public delegate void ProjectBeforeCloseEventHandler(Project pj, ref bool Cancel);
+
+        /// <summary>Raised when the active project is about to close.</summary>
+        public event ProjectBeforeCloseEventHandler ProjectBeforeClose;
+
+        /// <summary>Closes the active project, unless a ProjectBeforeClose handler cancels.</summary>
+        public bool FileClose()
+        {
+            bool cancel = false;
+            if (ProjectBeforeClose != null)
+                ProjectBeforeClose(ActiveProject, ref cancel);
+            if (!cancel)
+                ActiveProject = null;
+            return !cancel;
         }
 
         /// <summary>Tasks that the current filter shows, in outline order.</summary>

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 using AddinExpress.MSO;
+using MSProject = Microsoft.Office.Interop.MSProject;
 
 using spalib;
 using spalib.gui;

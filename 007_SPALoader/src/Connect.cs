@@ -10,6 +10,7 @@ using spalib;
 using spalib.gui;
 using spalib.gui.scorecard;
 using spalib.gui.license;
+using MSProject = Microsoft.Office.Interop.MSProject;
 
 namespace SPALoader
 {
