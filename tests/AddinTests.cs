@@ -87,6 +87,7 @@ namespace Tests
             _MSProject app = Schedules.Sample();
             SPALoader.Connect connect = new SPALoader.Connect();
             connect.OnConnection(app, ext_ConnectMode.ext_cm_AfterStartup, null, ref custom);
+            int forms = System.Windows.Forms.Application.OpenForms.Count;
 
             // The first prompt repeats why the last key was refused, if one was.
             foreach (string caption in new[] { "Score", "Longest Path" })
@@ -94,7 +95,7 @@ namespace Tests
                 Assert.Equal(new[] { "The entered key is not valid", "Belrovel Project Analyzer will not run without a valid license key" },
                     RefuseLicense(() => Button(app, "Belrovel Project Analyzer Bar", caption).Execute()).Skip(1));
             }
-            Assert.Empty(System.Windows.Forms.Application.OpenForms.OfType<ScorecardForm>());
+            Assert.Equal(forms, System.Windows.Forms.Application.OpenForms.Count);
             Assert.False(Button(app, "Belrovel Project Analyzer Bar", "Return").Enabled);
         }
 

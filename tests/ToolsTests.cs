@@ -39,6 +39,7 @@ namespace Tests
 
         private T Open<T>(_MSProject app, string button) where T : Control
         {
+            Dispose();
             form = new ScorecardForm(app);
             form.Show();
             Dialogs.All(form).OfType<ToolStrip>().Single().Items.Cast<ToolStripItem>().Single(i => i.Text == button).PerformClick();
