@@ -150,27 +150,19 @@ namespace Tests
         [Fact]
         public void HelpOpensTheHelpPage()
         {
-            string log = System.IO.Path.GetTempFileName();
-            string viewer = log + ".sh";
-            System.IO.File.WriteAllText(viewer, "#!/bin/sh\necho \"$1\" >> " + log + "\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + viewer).WaitForExit();
-            Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
-            try
-            {
-                _MSProject app = Schedules.Sample();
-                new SPALoader.Connect().OnConnection(app, ext_ConnectMode.ext_cm_AfterStartup, null, ref custom);
-                new spa.AddinModule().OnConnection(app, ext_ConnectMode.ext_cm_Startup, null, ref custom);
-                Button(app, "Belrovel Project Analyzer Bar", "Help").Execute();
-                System.Threading.Thread.Sleep(500);
+            _MSProject app = Schedules.Sample();
+            new SPALoader.Connect().OnConnection(app, ext_ConnectMode.ext_cm_AfterStartup, null, ref custom);
+            spa.AddinModule module = new spa.AddinModule();
+            module.OnConnection(app, ext_ConnectMode.ext_cm_Startup, null, ref custom);
+            module.OnStartupComplete(ref custom);
 
-                Assert.Equal(new[] { spalib.Win32Helper.GetLocalPath("help/default.htm") }, System.IO.File.ReadAllLines(log));
-            }
-            finally
+            string page = spalib.Win32Helper.GetLocalPath("help/default.htm");
+            Assert.Equal(new[] { page, page }, Dialogs.HelpPages(() =>
             {
-                Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", null);
-                System.IO.File.Delete(viewer);
-                System.IO.File.Delete(log);
-            }
+                Button(app, "Belrovel Project Analyzer Bar", "Help").Execute();
+                Button(app, "Belrovel Project Analyzer", "Help").Execute();
+            }));
+            Assert.True(System.IO.File.Exists(page));
         }
     }
 }

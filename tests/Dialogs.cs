@@ -56,6 +56,29 @@ namespace Tests
                 .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box)).Where(t => !string.IsNullOrEmpty(t)));
         }
 
+        /// <summary>Runs the call with a help viewer that notes the pages it is asked to open,
+        /// and returns them.</summary>
+        public static string[] HelpPages(Action call)
+        {
+            string log = System.IO.Path.GetTempFileName();
+            string viewer = log + ".sh";
+            System.IO.File.WriteAllText(viewer, "#!/bin/sh\necho \"$1\" >> " + log + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + viewer).WaitForExit();
+            Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
+            try
+            {
+                call();
+                System.Threading.Thread.Sleep(500);
+                return System.IO.File.ReadAllLines(log);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", null);
+                System.IO.File.Delete(viewer);
+                System.IO.File.Delete(log);
+            }
+        }
+
         /// <summary>Saves under this path, if the form is a Save As dialog.</summary>
         public static bool SaveAs(Form form, string path)
         {

@@ -119,27 +119,14 @@ namespace Tests
         [Fact]
         public void TheToolsHelpLinksOpenTheirPages()
         {
-            string log = Path.GetTempFileName();
-            string viewer = log + ".sh";
-            File.WriteAllText(viewer, "#!/bin/sh\necho \"$1\" >> " + log + "\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + viewer).WaitForExit();
-            Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
-            try
+            string[] pages = Dialogs.HelpPages(() =>
             {
                 Dialogs.ClickLink(Dialogs.All(Open<LongestPathTool>(Schedules.Sample(), "Longest Path Tool")).OfType<LinkLabel>().Single(l => l.Text == "Help"));
                 Dialogs.ClickLink(Dialogs.All(Open<DependencyChecker>(Schedules.Sample(), "Dependency Checker")).OfType<LinkLabel>().Single(l => l.Text == "Help"));
-                System.Threading.Thread.Sleep(500);
+            });
 
-                Assert.Equal(new[] { Win32Helper.GetLocalPath("help/tools/longestpath/default.htm"), Win32Helper.GetLocalPath("help/tools/dependency/default.htm") },
-                    File.ReadAllLines(log));
-                Assert.True(File.Exists(File.ReadAllLines(log)[0]));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", null);
-                File.Delete(viewer);
-                File.Delete(log);
-            }
+            Assert.Equal(new[] { Win32Helper.GetLocalPath("help/tools/longestpath/default.htm"), Win32Helper.GetLocalPath("help/tools/dependency/default.htm") }, pages);
+            Assert.True(pages.All(File.Exists));
         }
 
         private static CriticalPath Calculate(_MSProject app, bool onePath, DateTime? from = null)
