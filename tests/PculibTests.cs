@@ -84,7 +84,7 @@ namespace Tests
             }
             finally
             {
-                Registry.CurrentUser.DeleteSubKeyTree(Addins);
+                Registry.CurrentUser.DeleteSubKeyTree(Addins + "\\SPALoader.Connect");
                 Registry.ClassesRoot.DeleteSubKeyTree("SPALoader.Connect");
                 Registry.ClassesRoot.DeleteSubKeyTree("CLSID\\" + clsid);
             }
