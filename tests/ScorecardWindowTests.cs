@@ -140,6 +140,13 @@ namespace Tests
             new ScorecardFile().open(ref reopened, file);
             Assert.Equal("Renamed", reopened[0].Name);
             Assert.Equal(Globals.ApplicationTitle + " - mine.spa", form.Text);
+
+            // The reloaded criteria are scored again, so the export has a row for each strip.
+            string csv = Path.Combine(folder, "scores.csv");
+            Dialogs.Answer(f => Dialogs.SaveAs(f, csv), () => Toolbar("Export to Excel"));
+            string[] rows = File.ReadAllLines(csv);
+            Assert.Equal(Panel.ScoreStrips.Count + 1, rows.Length);
+            Assert.StartsWith("\"Renamed\",", rows[1]);
         }
 
         [Fact]

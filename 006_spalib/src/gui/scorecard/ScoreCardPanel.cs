@@ -496,6 +496,7 @@ namespace spalib.gui.scorecard
                 // Reloading from the new path makes the criteria and scorecardFile refer to the
                 // saved file.
                 scorecardFile.open(ref criteriaList, saveFileDialog.FileName);
+                this.Score();
 
                 // Update our title
                 this.Text = Globals.ApplicationTitle + " - " + Path.GetFileName(saveFileDialog.FileName);
@@ -535,23 +536,25 @@ namespace spalib.gui.scorecard
             // Export each of the metrics
             foreach (spalib.scorecard.Criteria crit in criteriaList)
             {
-                spalib.scorecard.Score score = scoringEngine.CriteriaScore[crit];
-                float value = 0.0f;
-
-                VeltaRen.ScoreType type = crit.ScoreType;
-
-                // The score column follows the criterion's ScoreType. Any unlisted type is
-                // exported as a percent.
-                switch (type)
-                {
-                    case ScoreType.Matched: value = score.Matched; break;
-                    case ScoreType.Percent: value = score.Percent; break;
-                    case ScoreType.Raw: value = score.Raw; break;
-                    default: value = score.Percent; break;
-                }
+                spalib.scorecard.Score score;
+                scoringEngine.CriteriaScore.TryGetValue(crit, out score);
 
                 if (score != null)
                 {
+                    float value = 0.0f;
+
+                    VeltaRen.ScoreType type = crit.ScoreType;
+
+                    // The score column follows the criterion's ScoreType. Any unlisted type is
+                    // exported as a percent.
+                    switch (type)
+                    {
+                        case ScoreType.Matched: value = score.Matched; break;
+                        case ScoreType.Percent: value = score.Percent; break;
+                        case ScoreType.Raw: value = score.Raw; break;
+                        default: value = score.Percent; break;
+                    }
+
                     // The row columns are name, tasks matched, red value, yellow value, score and
                     // grading, each wrapped in quotes.
                     sb.Append("\"" + crit.Name + "\",");					// Name
