@@ -7,7 +7,7 @@
 // Schedule file: <Project StatusDate="..."> holding <Filter Name Field Test Value/> elements and
 // one <Task/> element per task in outline order. A task's attributes are named after its fields
 // (Name, Start, Finish, Duration, Predecessors, BaselineStart, PercentComplete, ...) plus
-// OutlineLevel; Successors, Summary, task dependencies and summary dates are derived.
+// OutlineLevel; Successors (also by unique ID), Summary, task dependencies and summary dates are derived.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -257,13 +257,18 @@ namespace Microsoft.Office.Interop.MSProject
         }
 
         /// <summary>Turns each predecessor entry into a dependency and writes the successor side,
-        /// as Project shows it: the ID, then the type and lag unless the link is a plain FS.</summary>
+        /// as Project shows it: the ID (or unique ID), then the type and lag unless the link is a
+        /// plain FS.</summary>
         private void BuildLinks(string projectName)
         {
             Regex entry = new Regex(@"^(\d+)(FS|SS|FF|SF)?([+-]\d+(?:\.\d+)?[mhdw]?)?$");
             Dictionary<Task, List<string>> successors = new Dictionary<Task, List<string>>();
+            Dictionary<Task, List<string>> uniqueSuccessors = new Dictionary<Task, List<string>>();
             foreach (Task task in tasks)
+            {
                 successors[task] = new List<string>();
+                uniqueSuccessors[task] = new List<string>();
+            }
             foreach (Task task in tasks)
             {
                 foreach (string text in task.Predecessors.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
@@ -279,12 +284,15 @@ namespace Microsoft.Office.Interop.MSProject
                     task.Links.Add(link);
                     string shown = type == "FS" && !m.Groups[3].Success ? "" : type + m.Groups[3].Value;
                     successors[from].Add(task.ID + shown);
+                    uniqueSuccessors[from].Add(task.UniqueID + shown);
                 }
             }
             foreach (Task task in tasks)
             {
                 if (!task.Fields.ContainsKey("Successors"))
                     task.Fields["Successors"] = string.Join(",", successors[task]);
+                if (!task.Fields.ContainsKey("UniqueIDSuccessors"))
+                    task.Fields["UniqueIDSuccessors"] = string.Join(",", uniqueSuccessors[task]);
             }
         }
 

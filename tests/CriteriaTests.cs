@@ -95,10 +95,20 @@ namespace Tests
         public void ProgressCriteriaReadActualsAgainstTheStatusDate()
         {
             Expect("IncompleteTasks", 5, 8, 62.5, 7, 8, 9, 11, 12);
+            // A task of no duration that is not flagged a milestone is no effort task.
+            Expect(Run("IncompleteTasks", Schedules.Inline(
+                "<Task Name='A' Start='2026-01-05T08:00' Finish='2026-01-05T08:00' />" +
+                "<Task Name='B' Start='2026-01-05T08:00' Finish='2026-01-09T17:00' />")), 1, 1, 100, 2);
             Expect("IncompleteCriticalTasks", 3, 5, 60, 7, 9, 12);
             Expect("FinishBeforeStartTasks", 1, 8, 1, 14);
             Expect("Delinquent", 3, 10, 3, 5, 8, 11);
-            Expect("ShouldStartTasks", 7, 10, 70, 3, 4, 5, 7, 8, 11, 14);
+            Expect("ShouldStartTasks", 4, 10, 40, 5, 7, 8, 11);
+            // B waits on finished A though planned later; A and C, finished, should start no more.
+            Expect(Run("ShouldStartTasks", Schedules.Inline(
+                "<Task Name='A' Start='2026-01-05T08:00' Finish='2026-01-06T17:00' ActualStart='2026-01-05T08:00' ActualFinish='2026-01-06T17:00' />" +
+                "<Task Name='B' Predecessors='1' Start='2026-02-09T08:00' Finish='2026-02-10T17:00' />" +
+                "<Task Name='C' Predecessors='1' Start='2026-01-07T08:00' Finish='2026-01-08T17:00' ActualStart='2026-01-07T08:00' ActualFinish='2026-01-08T17:00' />",
+                "2026-02-02T08:00")), 1, 3, 100.0 / 3, 2);
             Expect("PredsCompleteNotStarted", 1, 10, 10, 5);
             Expect("ActualStartFutureTasks", 0, 10, 0);
             Expect("Variance", 7, 14, 50, 1, 2, 5, 6, 8, 11, 14);
@@ -107,6 +117,18 @@ namespace Tests
             IBriveTro outOfSequence = Run("OutOfSequenceTasks", sample);
             Expect(outOfSequence, 1, 7, 1, 7);
             Assert.Contains("[Design review (UID: 5)] and [Backend (UID: 7]", outOfSequence.AdditionalInformation());
+
+            // T started before A finished (FS) and after B started (SS): only the link to A is
+            // out of sequence, reported once however often the criteria runs.
+            _MSProject links = Schedules.Inline(
+                "<Task Name='A' Start='2026-01-05T08:00' Finish='2026-01-09T17:00' ActualStart='2026-01-05T08:00' />" +
+                "<Task Name='B' Start='2026-01-05T08:00' Finish='2026-01-09T17:00' ActualStart='2026-01-05T08:00' />" +
+                "<Task Name='T' Predecessors='1,2SS' Start='2026-01-06T08:00' Finish='2026-01-09T17:00' ActualStart='2026-01-06T08:00' />",
+                "2026-01-07T08:00");
+            outOfSequence = Run("OutOfSequenceTasks", links);
+            outOfSequence.PerformCalculation(links.ActiveProject, Schedules.Tasks(links));
+            Expect(outOfSequence, 1, 1, 1, 3);
+            Assert.Equal("[A (UID: 1)] and [T (UID: 3] are out of sequence.\r\n", outOfSequence.AdditionalInformation());
         }
 
         [Fact]
@@ -123,9 +145,9 @@ namespace Tests
             IBriveTro status = Run("ProjectHasStatus", app);
             Expect(status, -1, 0, -1);
             Assert.Equal("", status.AdditionalInformation());
-            // B's only predecessor is finished and B has started; D has started but C has not
+            // B's only predecessor is finished but B has started; D has started but C has not
             // finished, and without a status date nothing else can match.
-            Expect(Run("ShouldStartTasks", app), 1, 4, 25, 2);
+            Expect(Run("ShouldStartTasks", app), 0, 4, 0);
             // The current time stands in for the status date: C has passed its baseline unstarted,
             // B (no baseline) is past its planned finish unfinished, D started on another day.
             Expect(Run("Variance", app), 3, 4, 75, 2, 3, 4);
@@ -135,7 +157,7 @@ namespace Tests
         [Fact]
         public void BaselineCriteriaSkipTasksWithoutABaseline()
         {
-            Expect("TasksNoBaselineFinish", 1, 7, 1, 11);
+            Expect("TasksNoBaselineFinish", 1, 7, 100.0 / 7, 11);
             // Due by the status date: 2, 3, 4, 5 and 14; finished: 3, 4 and 14.
             IBriveTro bei = Run("BaselineExecutionIndex", sample);
             Expect(bei, 2, 5, 0.6, 2, 5);
@@ -172,6 +194,11 @@ namespace Tests
             Expect(Run("CriticalPathLengthIndex", app, new List<CriteriaInput> {
                 new CriteriaInput("Use float from immediate predecessor to last task", CriteriaInputType.CheckBox, true) }),
                 2, 2, 140, 2, 1);
+            // Predecessors name task IDs; the marked tasks are unique IDs, here not the same.
+            Expect(Run("CriticalPathLengthIndex", Schedules.Inline(
+                "<Task Name='A' UniqueID='7' Start='2026-01-05T08:00' Finish='2026-01-09T17:00' TotalSlack='960' />" +
+                "<Task Name='B' UniqueID='3' Predecessors='1' Start='2026-01-09T17:00' Finish='2026-01-09T17:00' TotalSlack='480' />", "2026-01-05T08:00")),
+                2, 2, 120, 3, 7);
         }
 
         [Fact]

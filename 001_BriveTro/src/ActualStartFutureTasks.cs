@@ -81,10 +81,10 @@ namespace BriveTro
                     actualFinish = utils.GetProjectActualFinish(task);
                     actualStart = utils.GetProjectActualStart(task);
 
-                    // A future actual start only counts for tasks that are neither summaries nor
-                    // milestones. A future actual finish counts for every task, summaries
-                    // included.
-                    if ((actualStart.CompareTo(today) > 0 && (!projectSummaryTask && !projectMilestone)) || (actualFinish.CompareTo(today) > 0))
+                    // Summaries, which the total leaves out, are never matched. A future actual
+                    // start counts for tasks that are not milestones, a future actual finish for
+                    // every task.
+                    if (!projectSummaryTask && ((actualStart.CompareTo(today) > 0 && !projectMilestone) || (actualFinish.CompareTo(today) > 0)))
                     {
                         ++matchCount;
                         markedTasks.Add(task.UniqueID);

@@ -53,8 +53,7 @@ namespace BriveTro
 			{
 				if (task != null)
                 {
-					// Matching is independent of completeness, so a finished task without
-					// resources still counts as a match.
+					// Only incomplete tasks are matched, so matches are part of the total.
 					if (criteriaUtils.IsNoAssignedResourceTask(task))
 					{
 						matchCount++;

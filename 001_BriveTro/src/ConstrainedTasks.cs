@@ -53,8 +53,7 @@ namespace BriveTro
 			{
 				if (task != null)
                 {
-                    // Constrained tasks are matched even when finished or summary, while only
-                    // unfinished non-summary tasks enter the total.
+                    // Only unfinished non-summary tasks are matched, and they all enter the total.
                     if (criteriaUtils.IsConstrainedTask(task))
                     {
                         matchCount++;

@@ -448,9 +448,9 @@ namespace BriveTro
             {
                 // lets extract the first pred that matches the conditions
                 int start = pred.LastIndexOf('\\');
-                // The first F or S marks where the link type starts, and therefore where the
-                // numeric ID ends.
-                int ctr = pred.IndexOfAny(relations);
+                // The first F or S after the path marks where the link type starts, and
+                // therefore where the numeric ID ends.
+                int ctr = pred.IndexOfAny(relations, start + 1);
                 int taskid;
                 
                 if (start >= 0 && ctr >= 0)
@@ -528,7 +528,7 @@ namespace BriveTro
             {
                 // lets extract the first pred that matches the conditions
                 int start = pred.LastIndexOf('\\');
-                int ctr = pred.IndexOfAny(relations);
+                int ctr = pred.IndexOfAny(relations, start + 1);
                 int taskid;
                 
                 if (start >= 0 && ctr >= 0)
@@ -1145,9 +1145,9 @@ namespace BriveTro
 					}
 					break;
 				case VeltaRen.CriteriaFieldType.HyperlinkAddress:
-					if (task.Hyperlink!=null)
+					if (task.HyperlinkAddress!=null)
 					{
-						stringVal = task.Hyperlink.ToString();
+						stringVal = task.HyperlinkAddress.ToString();
 					}
 					break;
 				case VeltaRen.CriteriaFieldType.HyperlinkHREF:

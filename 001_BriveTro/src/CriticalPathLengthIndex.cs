@@ -103,13 +103,12 @@ namespace BriveTro
         /// </summary>
         /// <param name="project">The project to calculate the criteria on</param>
         /// <param name="filteredTasks">Not used: the paths run through all the project's tasks</param>
-        /// <returns>True on error else false</returns>
+        /// <returns>True, as for every criteria; a failed path search leaves the score at 0</returns>
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> filteredTasks)
         {
             tasks = project.Tasks;
-            // Arrays are indexed by UniqueID and sized NumberOfTasks + 1, so slot 0 is unused. A
-            // UniqueID larger than the task count throws, and the surrounding catch then silently
-            // ends the path search.
+            // Arrays are indexed by task ID, the number that predecessor entries give, and sized
+            // NumberOfTasks + 1, so slot 0 is unused. Paths hold task IDs as well.
             this.criticalPaths = new List<int>[(int)project.NumberOfTasks + 1];
             this.criticalPathLengths = new int[(int)project.NumberOfTasks + 1];
 
@@ -142,7 +141,7 @@ namespace BriveTro
                             // The slot may already be filled as a predecessor of an earlier task,
                             // and then it is not built again. totalCount still counts every
                             // non-summary task.
-                            if (this.criticalPaths[task.UniqueID] == null)
+                            if (this.criticalPaths[task.ID] == null)
                             {
                                 //get the longest path from the start of the project to this task in minutes
                                 List<int> path = new List<int>(tasks.Count);
@@ -150,8 +149,8 @@ namespace BriveTro
 
                                 BuildPathList(task, ref path, ref pathDuration);
 
-                                this.criticalPaths[task.UniqueID] = path;
-                                this.criticalPathLengths[task.UniqueID] = pathDuration;
+                                this.criticalPaths[task.ID] = path;
+                                this.criticalPathLengths[task.ID] = pathDuration;
                             }
                             totalCount++;
                         }
@@ -173,7 +172,7 @@ namespace BriveTro
                     {
                         // Only paths ending at a task with no successors are candidates, which
                         // makes them chains that finish the project. The path tasks are looked up
-                        // by position in tasks using their unique ids.
+                        // by their IDs.
                         if ((criticalPaths[idx] != null) && (criticalPaths[idx].Count > 0) && (tasks[criticalPaths[idx][0]].Successors == string.Empty))
                         {
                             // Get the float of the task
@@ -213,7 +212,7 @@ namespace BriveTro
                     foreach (int taskId in criticalPaths[mostCriticalTaskId])
                     {
                         markedCount++;
-                        markedTasks.Add(taskId);
+                        markedTasks.Add(tasks[taskId].UniqueID);
                     }
                 }
                 // Calculate the CPLI score
@@ -239,7 +238,7 @@ namespace BriveTro
             //Add tasks that are not completed and whose finish date is after the status date
             if (statusDate <= (DateTime)task.Finish)
             {
-                criticalPath.Add((int)task.UniqueID);
+                criticalPath.Add((int)task.ID);
                 int taskDuration = 0;
 
                 // Tasks already started only count the working time still left after the status
@@ -259,8 +258,7 @@ namespace BriveTro
                         char[] seperator = { ',' };
                         char[] splittingChar = { 'F', 'S' };
                         // The Predecessors field is a comma-separated list. Each entry is parsed
-                        // into a unique id and used to index both tasks and criticalPaths, so the
-                        // code relies on ids matching task positions.
+                        // into a task ID and used to index both tasks and criticalPaths.
                         string[] preds = task.Predecessors.Split(seperator);
 
                         int[] taskDurations = new int[preds.Length];
@@ -397,12 +395,14 @@ namespace BriveTro
             // task is deleted again right after, so the plan is changed for a moment on every
             // call.
             MSProject.Task task = tasks.Add("Dummy Task", 1);
-            task.Finish = finish;
 
+            // Start goes first: setting it moves the task and keeps its duration, while setting
+            // Finish then stretches the task to the finish.
             if (statusDate > start)
                 task.Start = statusDate;
             else
                 task.Start = start;
+            task.Finish = finish;
             int duration = (int)task.Duration;
             task.Delete();
             return duration;

@@ -60,10 +60,8 @@ namespace BriveTro
             {
                 if (task != null)
                 {
-                    // An incomplete task is counted even when it is not an effort task. The score
-                    // can therefore pass 100, for example 12 matches over 10 effort tasks gives
-                    // 120.
-                    if (utils.IsIncompleteTask(task))
+                    // Only incomplete effort tasks are matched, so the score stays within 100.
+                    if (utils.IsIncompleteTask(task) && utils.IsEffortTask(task))
                     {
                         ++matchCount;
                         markedTasks.Add(task.UniqueID);

@@ -60,9 +60,8 @@ namespace BriveTro
                 if (task != null)
                 {
 
-                    // Matches are counted on every task, while the total only counts unfinished
-                    // ones. A finished task that is missing predecessors still raises the score,
-                    // so it can pass 100.
+                    // The utility flags only unfinished non-summary tasks, which all count in
+                    // the total.
                     if (utils.IsMissingPredecessors(task))
                     {
                         ++matchCount;

@@ -57,9 +57,8 @@ namespace BriveTro
             {
                 if (task != null)
                 {
-                    // Matches are not limited to unfinished tasks, so completed or summary tasks
-                    // flagged by the utility still add to the numerator, and the score can go
-                    // above 100.
+                    // The utility flags only unfinished non-summary tasks, which all count in
+                    // the total.
                     if (utils.IsMissingSuccessors(task))
                     {
                         matchCount++;

@@ -118,13 +118,9 @@ namespace BriveTro
 									}
 
 									bool checkSuccessor = false;
-									// The link type is looked up per task, not per predecessor
-									// pair, and defaults to finish-to-start when absent.
-									MSProject.PjTaskLinkType lType = MSProject.PjTaskLinkType.pjFinishToStart;
-									if(TDHelper.TaskLinkTypes.ContainsKey(task.UniqueID.ToString()))
-                                    {
-										lType = TDHelper.TaskLinkTypes[task.UniqueID.ToString()];
-                                    }
+									// The link type of this predecessor pair, read from the
+									// predecessor's successors; finish-to-start when absent.
+									MSProject.PjTaskLinkType lType = GetRelationship(task, PredecessorTask.UniqueIDSuccessors);
 									switch (lType)
 									{
 										// Finish-to-finish is broken when this task finished
@@ -196,9 +192,9 @@ namespace BriveTro
 		}
 
 		/// <summary>
-		/// Parses a comma-separated successor list, strips any path before the last backslash and a
-		/// two-letter link suffix, and returns the link type for the entry naming this task, or
-		/// finish-to-start if none does.
+		/// Parses a comma-separated successor list, strips any path before the last backslash, any
+		/// lag and a two-letter link suffix, and returns the link type for the entry naming this
+		/// task, or finish-to-start if none does.
 		/// </summary>
 		private MSProject.PjTaskLinkType GetRelationship(MSProject.Task task, string successors)
 		{
@@ -213,6 +209,7 @@ namespace BriveTro
 				{
 					nextId = nextId.Substring(forwardSlash, nextId.Length - forwardSlash).Trim(new char[] { '\\' });
 				}
+				nextId = nextId.Split('+', '-')[0].Trim();
 				// IDs of two characters or fewer are never checked for a suffix, so "5FF" is
 				// parsed but "FF" alone is not.
 				if (nextId.Length > 2)
@@ -270,13 +267,10 @@ namespace BriveTro
 		}
 
 
-		/// <summary>
-		/// additionalInformation is not cleared here, so the text grows across repeated
-		/// calculations.
-		/// </summary>
 		public void Reset()
 		{
 			ResetLastError();
+			additionalInformation = "";
 			markedTasks.Clear();
 			score = 0.0F;
 			matchCount = 0;

@@ -117,9 +117,9 @@ namespace BriveTro
                             }
 
                             // A task that has predecessors is matched here when they are all
-                            // finished and it has started. The added flag stops it from being counted a second
+                            // finished and it has not started. The added flag stops it from being counted a second
                             // time below.
-                            if (allPredecessorsCompleted && actualStart != DateTime.MinValue)
+                            if (allPredecessorsCompleted && actualStart == DateTime.MinValue)
                             {
                                 added = true;
                                 ++matchCount;
@@ -130,10 +130,10 @@ namespace BriveTro
                         if (!added)
                         {
                             // The first branch covers a started, unfinished task whose resume date
-                            // is before the status date. The second matches any task planned to
-                            // start before the status date, even a finished one.
+                            // is before the status date. The second matches a task planned to
+                            // start before the status date that has not started.
                             if ((actualStart != DateTime.MinValue && resume < statusDate && actualFinish == DateTime.MinValue && statusDate != DateTime.MinValue) 
-                                || (plannedStart < statusDate))
+                                || (plannedStart < statusDate && actualStart == DateTime.MinValue))
                             {
                                 ++matchCount;
                                 markedTasks.Add(task.UniqueID);

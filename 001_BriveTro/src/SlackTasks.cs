@@ -121,9 +121,9 @@ namespace BriveTro
 				return condMet;
 			}
 			// Slack is held in minutes; dividing by 480 assumes an eight-hour day, e.g. 9600
-			// minutes gives 20 days. Integer division truncates toward zero, so -500 minutes
-			// becomes -1 day and 479 becomes 0.
-			int totalSlackDays = System.Convert.ToInt32(totalSlack.ToString(), 10);
+			// minutes gives 20 days. The cast and the integer division truncate toward zero, so
+			// -500 minutes becomes -1 day and 479.5 becomes 0.
+			int totalSlackDays = (int)totalSlack;
 			totalSlackDays = totalSlackDays / 480;
 			switch (opType)
 			{

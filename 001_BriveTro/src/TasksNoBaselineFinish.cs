@@ -54,7 +54,7 @@ namespace BriveTro
 				if (task != null)
                 {
 					DateTime dt = criteriaUtils.GetProjectActualFinish(task);
-					// Matches are counted whatever the task's completion or summary status.
+					// Only unfinished non-summary tasks are matched.
 					if (criteriaUtils.IsMissingBaselineTask(task))
 					{
 						matchCount++;
@@ -76,9 +76,8 @@ namespace BriveTro
 
 		public float GetScore()
 		{
-			// GetScore returns the count, not the computed percentage; 3 tasks missing a baseline
-			// among 60 score 3, not 5.
-			return matchCount;
+			// The percentage: 3 tasks missing a baseline among 60 score 5.
+			return score;
 		}
 
 		public int GetMatched()
