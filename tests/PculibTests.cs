@@ -55,6 +55,8 @@ namespace Tests
             Assert.Equal(PCUtil.PIA_PROJECT_VERSION_12, pia("12.0.0.0"));
             Assert.Equal(PCUtil.PIA_PROJECT_OTHER_VERSION, pia("14.0.0.0"));
             Assert.Equal("14.0.0.0", util.Project_other_version);
+            WithEntry(Registry.ClassesRoot, global, "Microsoft.Office.Interop.MSProject,policy.11.0.,version=\"11.0.0.0\",publicKeyToken=\"71E9BCE111E9429C\"", "",
+                () => Assert.Equal(PCUtil.PIA_PROJECT_VERSION_11, util.checkForPIAinGAC()));
             WithEntry(Registry.ClassesRoot, global, "Microsoft.Office.Interop.Word,version=\"12.0.0.0\"", "",
                 () => Assert.Equal(PCUtil.RET_ERROR, util.checkForPIAinGAC()));
         }
@@ -81,6 +83,11 @@ namespace Tests
                 Assert.DoesNotContain("CommandLineSafe", util.checkAddins());
                 using (RegistryKey addin = Registry.CurrentUser.OpenSubKey(Addins + "\\SPALoader.Connect"))
                     Assert.Equal(0, addin.GetValue("CommandLineSafe"));
+
+                // An out-of-process add-in has no DLL to report.
+                Registry.ClassesRoot.DeleteSubKeyTree("CLSID\\" + clsid + "\\InprocServer32");
+                Registry.ClassesRoot.CreateSubKey("CLSID\\" + clsid + "\\LocalServer32").Close();
+                Assert.Equal("\r\nFound Addin: Belrovel Project Analyzer\r\n", util.checkAddins());
             }
             finally
             {

@@ -44,6 +44,7 @@ namespace pculib
             // Waits up to 10000 ms for the message loop; the app may still register its automation
             // object later, which the retry loop covers.
             wproc.WaitForInputIdle(10000);
+            wproc.Dispose();
             int ctr = 0;
             // Up to 5 attempts with a 2000 ms sleep after each failure, about 10 s in total; if
             // all fail, app keeps whatever it held before, possibly null.
@@ -92,6 +93,7 @@ namespace pculib
                 // Stored as an integer 0; checkAddins only tests that this value exists, not its
                 // content.
                 key.SetValue("CommandLineSafe", 0);
+                key.Close();
             }
         }
 
@@ -220,10 +222,10 @@ namespace pculib
                 return RET_ERROR;
             }
             //the 2nd subpart serves as both a part number and a version
-            string[] part2_split0 = part2.Split('"');
-            // Index 1 is the text between the first pair of double quotes in the second comma
-            // field, the quoted version in the sample above; a field with no quote makes this
-            // index throw, and so does a key without a comma at index 1.
+            string[] part2_split0 = values.Split('"');
+            // Index 1 is the text between the first pair of double quotes in the key, the quoted
+            // version in the sample above; a key with no quote makes this index throw, and so
+            // does a key without a comma at index 1.
             if (part2_split0[1].StartsWith("11."))
             {
                 return PIA_PROJECT_VERSION_11; //Microsoft.Office.Interop.MSProject version 11 in .NET GAC
@@ -279,16 +281,20 @@ namespace pculib
                     string lookupkey3 = subkey3.GetValue("").ToString();
 
                     //get other side of lookup
+                    // An out-of-process server has no InprocServer32 key, and no DLL to look for.
                     RegistryKey subkey4 = Registry.ClassesRoot.OpenSubKey("CLSID\\" + lookupkey3 + "\\InprocServer32");
-                    string location4 = subkey4.GetValue("").ToString();
-
-                    retstr = retstr + "Location: " + location4 + "\r\n";
-
-                    // A relative path or one holding environment variables is checked as written,
-                    // so it can be reported as missing.
-                    if (!System.IO.File.Exists(location4))
+                    if (subkey4 != null)
                     {
-                        retstr = retstr + "The Addin was not found on the disk and should be uninstalled!\r\n";
+                        string location4 = subkey4.GetValue("").ToString();
+
+                        retstr = retstr + "Location: " + location4 + "\r\n";
+
+                        // A relative path or one holding environment variables is checked as written,
+                        // so it can be reported as missing.
+                        if (!System.IO.File.Exists(location4))
+                        {
+                            retstr = retstr + "The Addin was not found on the disk and should be uninstalled!\r\n";
+                        }
                     }
                 }
             }
