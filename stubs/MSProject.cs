@@ -482,6 +482,7 @@ namespace Microsoft.Office.Interop.MSProject
         public string Calendar { get { return Fields.ContainsKey("Calendar") ? Text() : "None"; } }
         public string Contact { get { return Text(); } }
         public string Hyperlink { get { return Text(); } }
+        public string HyperlinkAddress { get { return Text(); } }
         public string HyperlinkHREF { get { return Text(); } }
         public string HyperlinkSubAddress { get { return Text(); } }
         public string OutlineNumber { get { return Text(); } }

@@ -115,7 +115,7 @@ namespace Tests
             Expect("ProjectHasStatus", 0, 0, 0);
 
             IBriveTro outOfSequence = Run("OutOfSequenceTasks", sample);
-            Expect(outOfSequence, 1, 7, 1, 7);
+            Expect(outOfSequence, 1, 8, 1, 7);
             Assert.Contains("[Design review (UID: 5)] and [Backend (UID: 7]", outOfSequence.AdditionalInformation());
 
             // T started before A finished (FS) and after B started (SS): only the link to A is

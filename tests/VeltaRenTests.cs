@@ -21,7 +21,8 @@ namespace Tests
                 "<Task Name='B' UniqueID='20' Duration='480' Predecessors='1' />" +
                 "<Task Name='C' UniqueID='30' Duration='480' Predecessors='1SS,2FF' />" +
                 "<Task Name='D' UniqueID='40' Duration='480' Predecessors='3SF' />" +
-                "<Task Name='Sub' UniqueID='50' Subproject='other.mpp' Predecessors='4' />");
+                "<Task Name='Sub' UniqueID='50' Subproject='other.mpp' Predecessors='4' />" +
+                "<Task Name='E' UniqueID='60' Duration='480' Predecessors='3FF-1d' />");
             TaskDependencyHelper helper = new TaskDependencyHelper(Schedules.Tasks(app));
 
             Assert.Equal(new[] { "20", "30" }, helper.Successors["10"]);
@@ -34,6 +35,9 @@ namespace Tests
             Assert.Equal(PjTaskLinkType.pjStartToStart, helper.TaskLinkTypes["30"]);
             Assert.Equal(PjTaskLinkType.pjStartToFinish, helper.TaskLinkTypes["40"]);
             Assert.False(helper.TaskLinkTypes.ContainsKey("20"));
+            // A link with a lag keeps its type.
+            Assert.Equal(new[] { "30" }, helper.Predecessors["60"]);
+            Assert.Equal(PjTaskLinkType.pjFinishToFinish, helper.TaskLinkTypes["60"]);
         }
 
         [Fact]
@@ -59,6 +63,13 @@ namespace Tests
             Assert.False(utils.IsFinishToStart(integration, tasks.Single(t => t.Name == "Backend")));
             Assert.True(utils.IsFinishToStart(integration, tasks.Single(t => t.Name == "Frontend")));
             Assert.Equal(TaskRelationship.FinishToFinish, utils.GetTaskRelationship(integration, tasks.Single(t => t.Name == "Backend")));
+
+            // A link into another project, whose path holds an F and an S, and a task of hours.
+            List<Task> other = Schedules.Tasks(Schedules.Inline(
+                "<Task Name='A' Duration='240' /><Task Name='B' Predecessors='C:\\Shared\\Files\\plan.mpp\\5,1SS' />"));
+            Assert.False(utils.IsFinishToStart(other[1], other[0]));
+            Assert.Equal(TaskRelationship.StartToStart, utils.GetTaskRelationship(other[1], other[0]));
+            Assert.False(utils.IsMilestoneTask(other[0]));
         }
 
         [Fact]
@@ -91,14 +102,17 @@ namespace Tests
             Assert.Equal(new DateTime(2026, 1, 26, 8, 0, 0), new CriteriaUtils().GetProjectActualStart(backend));
 
             File.WriteAllText(map, "<ArrayOfFieldMap><FieldMap><Name>Actual Finish</Name><ProviderId>test-provider</ProviderId>" +
-                "<DestinationField><Name>Done</Name><FieldType>DateTimeFieldMap</FieldType></DestinationField></FieldMap></ArrayOfFieldMap>");
+                "<DestinationField><Name>Done</Name><FieldType>DateTimeFieldMap</FieldType></DestinationField></FieldMap>" +
+                "<FieldMap><Name>Actual Start</Name><ProviderId>other-provider</ProviderId>" +
+                "<DestinationField><Name>Begun</Name><FieldType>DateTimeFieldMap</FieldType></DestinationField></FieldMap></ArrayOfFieldMap>");
             File.Copy(typeof(TestFieldProvider).Assembly.Location, plugin, true);
             try
             {
                 CriteriaUtils utils = new CriteriaUtils();
                 Assert.Equal(new DateTime(2026, 1, 16, 17, 0, 0), utils.GetProjectActualFinish(testPlan));
                 Assert.False(utils.IsIncompleteTask(testPlan));
-                // The provider has no value for Backend, and Actual Start is not mapped.
+                // Actual Start comes from the other provider; neither has a value for Backend.
+                Assert.Equal(new DateTime(2026, 1, 12, 8, 0, 0), utils.GetProjectActualStart(testPlan));
                 Assert.Equal(DateTime.MinValue, utils.GetProjectActualFinish(backend));
                 Assert.Equal(new DateTime(2026, 1, 26, 8, 0, 0), utils.GetProjectActualStart(backend));
                 Assert.NotNull(new PluginLoader().LoadProviderPlugin("test-provider"));
@@ -122,6 +136,17 @@ namespace Tests
             if (field.Name == "Done" && task.Name == "Test plan")
                 return new DateTime(2026, 1, 16, 17, 0, 0);
             return null;
+        }
+    }
+
+    /// <summary>A second provider, which knows the same task's start.</summary>
+    public class OtherFieldProvider : IFieldProvider
+    {
+        public string Id() { return "other-provider"; }
+
+        public object RetrieveField(FieldDefinition field, Task task)
+        {
+            return field.Name == "Begun" && task.Name == "Test plan" ? (object)new DateTime(2026, 1, 12, 8, 0, 0) : null;
         }
     }
 }

@@ -16,8 +16,8 @@ namespace VeltaRen
   public class CriteriaUtils
   {
     /// <summary>
-    /// Loaded once from the first providerId that reaches the second GetProjectFieldValue overload.
-    /// Later calls reuse this instance whatever providerId they pass.
+    /// The provider of the last mapped field read; a field mapped to another provider loads that
+    /// one in its place.
     /// </summary>
     IFieldProvider provider;
     private FieldMapManager mapManager = new FieldMapManager();
@@ -144,7 +144,7 @@ namespace VeltaRen
     /// </summary>
     public bool GetProjectFieldValue(string providerId, FieldDefinition fieldType, MSProject.Task task, out double doubleVal, out string stringVal, out bool boolVal, out int intVal, out DateTime dateTimeVal)
     {
-      if (provider == null)
+      if (provider == null || provider.Id() != providerId)
       {
         PluginLoader loader = new PluginLoader();
         provider = loader.LoadProviderPlugin(providerId);
@@ -389,7 +389,7 @@ namespace VeltaRen
       {
         double duration = DurationValueIn(DurationUnits.Days, task);
 
-        if (duration < 1)
+        if (duration <= 0)
         {
           isMilestone = true;
         }
@@ -748,10 +748,10 @@ namespace VeltaRen
 
       foreach (string s in preds)
       {
-        // The ID runs from just after the last backslash to the first 'F' or 'S'. For example,
-        // "Other\7FF" gives 7, and "12SS+2d" gives 12.
+        // The ID runs from just after the last backslash to the first 'F' or 'S' after it. For
+        // example, "Other\7FF" gives 7, and "12SS+2d" gives 12.
         slashID = s.LastIndexOf('\\');
-        endID = s.IndexOfAny(sep2);
+        endID = s.IndexOfAny(sep2, slashID + 1);
 
         if (slashID >= 0 && endID >= 0)
         {
@@ -824,7 +824,7 @@ namespace VeltaRen
       foreach (string s in preds)
       {
         slashID = s.LastIndexOf('\\');
-        endID = s.IndexOfAny(sep2);
+        endID = s.IndexOfAny(sep2, slashID + 1);
 
         if (slashID >= 0 && endID >= 0)
         {
@@ -1416,12 +1416,10 @@ namespace VeltaRen
             stringVal = task.Hyperlink.ToString();
           }
           break;
-        // HyperlinkAddress reads the same property as Hyperlink, so the two cases always give the
-        // same text.
         case CriteriaFieldType.HyperlinkAddress:
-          if (task.Hyperlink != null)
+          if (task.HyperlinkAddress != null)
           {
-            stringVal = task.Hyperlink.ToString();
+            stringVal = task.HyperlinkAddress.ToString();
           }
           break;
         case CriteriaFieldType.HyperlinkHREF:

@@ -128,6 +128,13 @@ namespace VeltaRen
                                 // If the successor task is part of a subproject, we convert to the form "SubProjectName\ID"
                                 a = ConvertSuccessor(succ);
                             }
+                            // A lag, such as "+2d" in "Plan\8SS+2d", is cut off before the link
+                            // type is read.
+                            int lagIdx = a.IndexOfAny(new char[] { '+', '-' }, a.LastIndexOf('\\') + 1);
+                            if (lagIdx >= 0)
+                            {
+                                a = a.Substring(0, lagIdx);
+                            }
                             // FS is the default link type; only other link types are recorded
                             PjTaskLinkType linkType = PjTaskLinkType.pjFinishToStart;
                             // Only tags longer than two characters are checked for a suffix, so a
