@@ -192,6 +192,37 @@ namespace Tests
         }
 
         [Fact]
+        public void CircularPrerequisitesLeaveNoScoresToShowOrPrint()
+        {
+            form.score();
+            List<Criteria> criteria = (List<Criteria>)typeof(ScoreCardPanel).GetField("criteriaList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Panel);
+            criteria[0].PrerequisiteCriteria.Add(new PrerequisiteCriteriaItem { FilterId = criteria[1].FilterId });
+            criteria[1].PrerequisiteCriteria.Add(new PrerequisiteCriteriaItem { FilterId = criteria[0].FilterId });
+
+            string message = null;
+            Func<Form, bool> ok = f =>
+            {
+                if (!Dialogs.Click(f, "OK"))
+                    return false;
+                message = Dialogs.Message(f);
+                return true;
+            };
+            Dialogs.Answer(ok, () => Toolbar("Score"));
+            Assert.Contains("has pre-requisites that depend on this criteria", message);
+            Assert.Empty(Panel.ScoreStrips);
+
+            // The report holds no strips either.
+            using (Bitmap page = new Bitmap(850, 1100))
+            using (Graphics graphics = Graphics.FromImage(page))
+            {
+                PrintPageEventArgs args = new PrintPageEventArgs(graphics, new Rectangle(50, 50, 750, 1000), new Rectangle(0, 0, 850, 1100), new PageSettings());
+                Dialogs.Answer(ok, () => Panel.BeginPrint());
+                Panel.Print(null, args);
+                Assert.False(args.HasMorePages);
+            }
+        }
+
+        [Fact]
         public void LightsFollowTheGradingRules()
         {
             List<Task> tasks = Schedules.Tasks(app);

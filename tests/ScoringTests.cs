@@ -97,6 +97,14 @@ namespace Tests
             List<Score> scores = new ScoringEngine().score(sample, new List<Criteria> { required, dependent, passing }, Schedules.Tasks(sample));
 
             Assert.Equal(new[] { true, false, true }, scores.Select(s => s.PrerequisitesSatisfied));
+
+            // On an engine's first run a prerequisite already counts this run's tasks: 2 of 14.
+            Criteria milestones = FilterCriteria("Milestones of all", "Milestones", "All tasks");
+            milestones.LeftValue = 10;
+            milestones.MiddleValue = 12;
+            dependent.PrerequisiteCriteria[0] = new PrerequisiteCriteriaItem { FilterId = milestones.FilterId, IsEqual = true, ScoreCardColor = ScorecardColors.ScorecardGreen };
+            scores = new ScoringEngine().score(sample, new List<Criteria> { milestones, dependent }, Schedules.Tasks(sample));
+            Assert.Equal(new[] { true, true }, scores.Select(s => s.PrerequisitesSatisfied));
         }
 
         [Fact]
@@ -127,6 +135,14 @@ namespace Tests
 
             Assert.Equal("Criteria Missing Successors has pre-requisites that depend on this criteria.  The criteria name: Missing Successors is referenced.",
                 engine.TestForCircularDependencies(criteria));
+
+            // Criteria scored through filters have no plugin.
+            Criteria critical = FilterCriteria("Critical", "Critical", null);
+            Criteria milestones = FilterCriteria("Milestones", "Milestones", null);
+            critical.PrerequisiteCriteria.Add(new PrerequisiteCriteriaItem { FilterId = milestones.FilterId });
+            milestones.PrerequisiteCriteria.Add(new PrerequisiteCriteriaItem { FilterId = critical.FilterId });
+            Assert.Equal("Criteria Milestones has pre-requisites that depend on this criteria.  The criteria name: Milestones is referenced.",
+                engine.TestForCircularDependencies(new List<Criteria> { critical, milestones }));
         }
 
         [Fact]
@@ -138,11 +154,13 @@ namespace Tests
             try
             {
                 List<Criteria> criteria = DefaultScorecard();
+                criteria[0].CountOnly = true;
                 string saved = Path.Combine(folder, "saved.spa");
                 new ScorecardFile().save(criteria, saved);
                 List<Criteria> reopened = new List<Criteria>();
                 new ScorecardFile().open(ref reopened, saved);
                 Assert.Equal(Describe(criteria), Describe(reopened));
+                Assert.True(reopened[0].CountOnly);
 
                 string old = Path.Combine(folder, "old.spa");
                 File.WriteAllText(old, "<Scorecard><Criteria name='Late' description='Late tasks' criteriaId='c1' FilterId='f1' ScoreType='x' CountOnly='true'>" +
@@ -165,6 +183,19 @@ namespace Tests
                 List<Criteria> again = new List<Criteria>();
                 new ScorecardFile().open(ref again, saved);
                 Assert.Equal(7, again.Single(c => c.Name == "Duration Tasks").CriteriaInputs.Single().InputValue);
+
+                // A preset set on a fresh manager joins those in the file.
+                new CriteriaInputManager().SetCriteriaSettings("Slack Tasks", new List<CriteriaInput> { new CriteriaInput("Days", CriteriaInputType.Numeric, 3) });
+                Assert.Equal(7, new CriteriaInputManager().GetCriteriaSettings("Duration Tasks").Single().InputValue);
+
+                // A damaged old-format file is not opened, nor rewritten with the presets.
+                string damaged = Path.Combine(folder, "damaged.spa");
+                File.WriteAllText(damaged, "<Scorecard><Criteria name='Duration Tasks'><Grading type='GreenTo0' left='10' middle='20' /></Criteria>" +
+                    "<Criteria name='Late'><Grading type='GreenTo0' left='ten' middle='20' /></Criteria></Scorecard>");
+                string text = File.ReadAllText(damaged);
+                List<Criteria> partial = new List<Criteria>();
+                Assert.False(new ScorecardFile().open(ref partial, damaged));
+                Assert.Equal(text, File.ReadAllText(damaged));
             }
             finally
             {

@@ -74,6 +74,10 @@ namespace spalib
 		public void SetCriteriaSettings(string criteriaName, List<CriteriaInput> criteriaInput)
 		{
 			bool found = false;
+			if (criteriaInputList == null)
+			{
+				LoadCriteriaSettings();
+			}
 			foreach (CriteriaInputItem item in criteriaInputList)
 			{
 				if (item.CriteriaName == criteriaName)

@@ -198,6 +198,9 @@ namespace spalib.gui
             hadError = false;
             // The bar is reset to zero each time the form loads.
             this.Complete = 0;
+            // A text set before the form was shown is put on the label now.
+            if (progressText != null)
+                this.labelProgressReport.Text = progressText;
 
             this.BringToFront();
 

@@ -79,8 +79,7 @@ namespace spalib.scorecard
         }
 
         /// <summary>
-        /// Setting true leaves countOnly false and forces ScoreType.ByValue. Setting false changes
-        /// nothing.
+        /// Setting true also forces ScoreType.ByValue.
         /// </summary>
         private bool countOnly = false;
         /// <summary>
@@ -91,9 +90,9 @@ namespace spalib.scorecard
             get { return countOnly; }
             set 
             { 
+                countOnly = value;
                 if (value)
                 {
-                    countOnly = false;
                     scoreType = ScoreType.ByValue;
                 }
             }
@@ -251,6 +250,7 @@ namespace spalib.scorecard
             scaleLeft = x.scaleLeft;
             scaleRight = x.scaleRight;
             countOnly = x.countOnly;
+            criteriaInputs = x.criteriaInputs;
         }
     }
 }

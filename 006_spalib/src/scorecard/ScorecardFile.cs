@@ -194,11 +194,12 @@ namespace spalib.scorecard
 			}
 			catch (System.Exception e)
 			{
-				// Load errors are logged and not rethrown. The method still marks the file open
-				// and returns true, possibly with an empty or partial list.
+				// Load errors are logged and not rethrown. The file is not marked open, and the
+				// partial list is not saved over it with presets.
 				Globals.Log.WriteLogLine(LogType.Error, e.Message);
 				Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
 				Globals.Log.Flush();
+				return false;
 			}
 
 			isFileOpen=true;

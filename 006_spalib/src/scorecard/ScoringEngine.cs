@@ -128,9 +128,10 @@ namespace spalib.scorecard
                   PluginManager pluginManager = new PluginManager();
                   IBriveTro thePlugin = pluginManager.LoadCriteriaPlugin(criteria.CriteriaId);
 
+                  // A criteria scored through filters has no plugin; its own name is given.
                   String error = "Criteria " + criteria.Name +
                     " has pre-requisites that depend on this criteria.  The criteria name: " +
-                    thePlugin.CriteriaName() + " is referenced.";
+                    (thePlugin == null ? criteria.Name : thePlugin.CriteriaName()) + " is referenced.";
 
                   return error;
                 }
@@ -185,6 +186,11 @@ namespace spalib.scorecard
         }
       }
 
+      // Prerequisites are scored first, so they take this run's task total and filter counts.
+      if (filteredTasks != null)
+        TotNumTasks = filteredTasks.Count;
+      countersByFilter.Clear();
+
       Dictionary<string, Score> prereqScore = new Dictionary<string, Score>();
       Dictionary<string, Criteria> tempCriteria = new Dictionary<string, Criteria>();
       // Add throws on a duplicate FilterId, so each criteria in the list needs a distinct
@@ -217,9 +223,6 @@ namespace spalib.scorecard
 
       if (filteredTasks != null)
       {
-        TotNumTasks = filteredTasks.Count;
-        countersByFilter.Clear();
-
         ProgressManager theProgress = new ProgressManager(criteriaList.Count);
 
         int counter = 0;

@@ -155,6 +155,8 @@ namespace spalib.gui.scorecard
                 String msg = "An error occurred while scoring the project schedule, and the scores " +
                     "cannot be displayed.\n\nDiagnostic Information:\n" + e.Message;
 
+                // The Project screen may have been frozen when scoring failed.
+                Win32Helper.UnFreezeScreenUpdating();
                 MessageBox.Show(msg, "Belrovel Project Analyzer");
                 Globals.Log.WriteLogLine(LogType.Error, e.Message);
                 Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
@@ -239,6 +241,9 @@ namespace spalib.gui.scorecard
             if (circList.Length > 0)
             {
                 MessageBox.Show(circList, Globals.ApplicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Error );
+                // No scores stand for these criteria, and the tasks are all shown again.
+                scores = new List<spalib.scorecard.Score>();
+                ProjectUtils.ApplyAllTasksFilter(app);
                 return;
             }
 
@@ -633,6 +638,7 @@ namespace spalib.gui.scorecard
                         }
                         count++;
                     }
+                    bitmap.Dispose();
                 }
 
             }

@@ -412,7 +412,7 @@ namespace spalib.gui.scorecard
 			int y = topMargin;
 			Graphics g = Graphics.FromImage(bmp);
 			
-			g.FillRectangle(new SolidBrush(Color.White), 0, 0, width, Height);
+			g.FillRectangle(Brushes.White, 0, 0, width, Height);
 
 			Image image = GetLEDImage();
 		    g.DrawImage(image, x + 5, y);
@@ -427,6 +427,7 @@ namespace spalib.gui.scorecard
             // The gray rule two pixels above the bottom separates rows when strips are stacked
             // into one image.
             g.DrawLine(Pens.Gray, leftMargin, Height - 2, width, Height-2);
+            g.Dispose();
           	
           	return bmp;
         }
@@ -502,6 +503,7 @@ namespace spalib.gui.scorecard
             if (ispacrit == null)
             {
                 MessageBox.Show("Unable to load criteria plugin: " + crit.CriteriaId +".  Cannot show filtered tasks.");
+                this.Cursor = Cursors.Default;
                 return;
             }
 
