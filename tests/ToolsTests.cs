@@ -95,6 +95,18 @@ namespace Tests
             string refusal = null;
             Dialogs.Answer(f => { refusal = Dialogs.Message(f); return Dialogs.Click(f, "OK"); }, calculate);
             Assert.Contains("Task: (uid = 11) Test plan", refusal);
+
+            // A report that cannot be written is said so, and the tool carries on.
+            ((CheckBox)control("cbUseBaseline")).Checked = false;
+            string report = Path.Combine(Globals.DataFolder, "longestpath.html");
+            File.Delete(report);
+            Directory.CreateDirectory(report);
+            try
+            {
+                Dialogs.Answer(f => { refusal = Dialogs.Message(f); return Dialogs.Click(f, "OK"); }, calculate);
+                Assert.Contains("Could not create or open the longest path results file.", refusal);
+            }
+            finally { Directory.Delete(report); }
         }
 
         [Fact]
@@ -109,6 +121,19 @@ namespace Tests
             Assert.Contains("<a href=\"data:text/html;charset=utf-8,/6/7/8/6/\">3 tasks</a>", Report("dependencies.html"));
             Navigate(checker, "webBrowserDC_Navigating", "data:text/html;charset=utf-8,/6/7/8/6/");
             Assert.Equal(new[] { "Loop X", "Loop Y", "Loop Z" }, app.ShownTasks.Select(t => t.Name));
+
+            // Once Loop Z is gone, a second check finds no chain.
+            app.ActiveProject.Tasks[8].Delete();
+            form.Show();
+            Dialogs.All(checker).OfType<Button>().Single(b => b.Text == "Begin Check").PerformClick();
+            Assert.Contains("Chains Found: <b>0</b>", Report("dependencies.html"));
+
+            // A loop entered from two tasks, and at two of its members, is one chain.
+            checker = Open<DependencyChecker>(Schedules.Inline(
+                "<Task Name='S' /><Task Name='A' Predecessors='1' /><Task Name='B' Predecessors='1' />" +
+                "<Task Name='X' Predecessors='2,3,6' /><Task Name='Y' Predecessors='4,7' /><Task Name='Z' Predecessors='5' /><Task Name='C' Predecessors='1' />"), "Dependency Checker");
+            Dialogs.All(checker).OfType<Button>().Single(b => b.Text == "Begin Check").PerformClick();
+            Assert.Contains("Chains Found: <b>1</b>", Report("dependencies.html"));
 
             checker = Open<DependencyChecker>(Schedules.Sample(), "Dependency Checker");
             Dialogs.All(checker).OfType<Button>().Single(b => b.Text == "Begin Check").PerformClick();
@@ -140,8 +165,8 @@ namespace Tests
         public void PathsAddEachLinkTypeWithItsLag()
         {
             _MSProject app = Schedules.Inline(
-                "<Task Name='A' Start='2026-01-05T08:00' Finish='2026-01-09T17:00' />" +
-                "<Task Name='B' Predecessors='1FS+1d' Start='2026-01-13T08:00' Finish='2026-01-14T17:00' />" +
+                "<Task Name='A' Start='2026-01-05T08:00' Finish='2026-01-09T17:00' TotalSlack='480' />" +
+                "<Task Name='B' Predecessors='1FS+1d' Start='2026-01-13T08:00' Finish='2026-01-14T17:00' TotalSlack='960' />" +
                 "<Task Name='C' Predecessors='1SS+2d' Start='2026-01-07T08:00' Finish='2026-01-13T17:00' />" +
                 "<Task Name='D' Predecessors='1FF+2d' Start='2026-01-13T08:00' Finish='2026-01-13T17:00' />" +
                 "<Task Name='E' Predecessors='1SF' Start='2026-01-05T08:00' Finish='2026-01-07T17:00' />");
@@ -151,6 +176,28 @@ namespace Tests
             CriticalPath path = Calculate(app, false);
             Assert.Equal(3840, path.LongestPathLength);
             Assert.Equal(new[] { "1,2" }, path.CriticalPaths.Select(p => string.Join(",", p)));
+            Assert.Equal(480, path.SmallestSlack);
+        }
+
+        [Fact]
+        public void StartAndFinishLinksCountFromTheRightLengths()
+        {
+            // From 7 January C runs 9.375 days to the finish, its start tied to A's (clipped).
+            _MSProject app = Schedules.Inline(
+                "<Task Name='A' Start='2026-01-05T08:00' Finish='2026-01-09T17:00' />" +
+                "<Task Name='C' Predecessors='1SS' Start='2026-01-05T08:00' Finish='2026-01-16T17:00' />");
+            Assert.Equal(4500, Calculate(app, false, new DateTime(2026, 1, 7, 8, 0, 0)).LongestPathLength);
+
+            // X outlasts both tied paths into M, so its chain starts again: one path.
+            app = Schedules.Inline(
+                "<Task Name='S' Start='2026-01-05T08:00' Finish='2026-01-05T08:00' />" +
+                "<Task Name='A' Predecessors='1' Start='2026-01-05T08:00' Finish='2026-01-09T17:00' />" +
+                "<Task Name='B' Predecessors='1' Start='2026-01-05T08:00' Finish='2026-01-09T17:00' />" +
+                "<Task Name='M' Predecessors='2,3' Start='2026-01-09T17:00' Finish='2026-01-09T17:00' />" +
+                "<Task Name='X' Predecessors='4FF' Start='2025-12-15T08:00' Finish='2026-01-09T17:00' />");
+            CriticalPath path = Calculate(app, false);
+            Assert.Equal(1, path.TotalPaths);
+            Assert.Equal(new[] { "5" }, path.CriticalPaths.Select(p => string.Join(",", p)));
         }
 
         [Fact]
@@ -167,6 +214,11 @@ namespace Tests
             CriticalPath one = Calculate(app, true);
             Assert.Equal(1, one.TotalPaths);
             Assert.Equal(new[] { "1,2,4,5" }, one.CriticalPaths.Select(p => string.Join(",", p)));
+
+            // Calculated again, the same path object gives only the new paths.
+            all.ShowOnePath = true;
+            Assert.Equal(0, all.calculatePath((DateTime)app.ActiveProject.Start, (DateTime)app.ActiveProject.Finish));
+            Assert.Equal(new[] { "1,2,4,5" }, all.CriticalPaths.Select(p => string.Join(",", p)));
         }
 
         [Fact]
@@ -184,17 +236,18 @@ namespace Tests
         public void SuccessorTagsResolveLinkTypesLagsAndOtherProjects()
         {
             _MSProject app = Schedules.Inline(
-                "<Task Name='A' UniqueID='11' Successors='2FS+2d,3SS-1d,\\\\server\\plans\\Otherproj.mpp\\4,9' />" +
+                "<Task Name='A' UniqueID='11' Successors='2FS+2d,3SS-1d,\\\\server\\plans\\Otherproj.mpp\\4,9,\\\\server\\plans\\Otherproj.mpp\\5FF+1d' />" +
                 "<Task Name='B' UniqueID='12' Successors='3FF' />" +
                 "<Task Name='C' UniqueID='13' Summary='true' />" +
-                "<Task Name='D' UniqueID='14' Project='Otherproj' />");
+                "<Task Name='D' UniqueID='14' Project='Otherproj' />" +
+                "<Task Name='E' UniqueID='15' Project='Otherproj' />");
             ToolUtils utils = new ToolUtils(app.ActiveProject, false);
 
             Dictionary<string, List<string>> successors = utils.buildSuccessors();
 
-            Assert.Equal(new[] { "12", "13", "14" }, successors["11"]);
+            Assert.Equal(new[] { "12", "13", "14", "15" }, successors["11"]);
             Assert.Equal(new[] { "13" }, successors["12"]);
-            Assert.Equal(4, utils.TotalNodes);
+            Assert.Equal(5, utils.TotalNodes);
             Assert.Equal(new[] { "11", "12" }, utils.buildPredecessors()["13"]);
         }
 

@@ -206,9 +206,9 @@ namespace spalib.tools
                                 }
                                 else if (t.Contains("\\"))
                                 {
-                                    // A cross-project reference is rewritten from the untrimmed
-                                    // tag t.
-                                    s = convertSuccessor(t);
+                                    // A cross-project reference is rewritten from the trimmed
+                                    // tag.
+                                    s = convertSuccessor(s);
                                 }
                                 // Tags that resolve to no looked-up task are dropped without
                                 // notice.

@@ -220,6 +220,7 @@ namespace spalib.tools.criticalpath
             cpref = new Dictionary<string, List<string>>();
             cpstats = new Dictionary<string, long>();
             longestNodes = new List<string>();
+            criticalPaths.Clear();
 
 
             toolUtils.buildData();
@@ -375,7 +376,7 @@ namespace spalib.tools.criticalpath
                         // Start-to-start: the predecessor's own duration is taken back off, so the
                         // successor starts counting from the predecessor's start rather than its
                         // finish.
-                        newCPLen = predCPL - toolUtils.duration(uid) + getDuration(successor) + lag;
+                        newCPLen = predCPL - getDuration(uid) + getDuration(successor) + lag;
                         if (cplen.ContainsKey(successor) && newCPLen < cplen[successor])
                         {
                             continue;
@@ -428,7 +429,7 @@ namespace spalib.tools.criticalpath
                 }
 
                 // The first time a successor is reached it takes this predecessor's path count;
-                // "0" marks the start of a chain.
+                // "0" marks the start of a chain, which is one path.
                 if (!cplen.ContainsKey(successor))
                 {
                     cplen.Add(successor, newCPLen);
@@ -438,7 +439,7 @@ namespace spalib.tools.criticalpath
                     valueList.Add(entry);
 
                     cpref[successor] = valueList;
-                    cpstats[successor] = cpstats[uid];
+                    cpstats[successor] = (action == Actions.append) ? cpstats[uid] : 1;
                     
                     
 
@@ -473,6 +474,10 @@ namespace spalib.tools.criticalpath
                                 {
                                     numPaths += cpstats[pred];
                                 }
+                                else
+                                {
+                                    numPaths++;
+                                }
                             }
 
                             cpstats[successor] = numPaths;
@@ -480,7 +485,7 @@ namespace spalib.tools.criticalpath
                         else
                         {
                             // A strictly longer path throws away earlier references and counts;
-                            // when the new reference is "0" the previous count is left as it was.
+                            // a new "0" reference starts a chain of one path.
                             if (newCPLen > cplen[successor])
                             {
                                 cplen.Remove(successor);
@@ -495,6 +500,10 @@ namespace spalib.tools.criticalpath
                                 if (templateEntry != "0")
                                 {
                                     cpstats[successor] = cpstats[templateEntry];
+                                }
+                                else
+                                {
+                                    cpstats[successor] = 1;
                                 }
                                 
 
@@ -523,9 +532,10 @@ namespace spalib.tools.criticalpath
             get
             {
                 // The paths are built only when the stored count differs from totalPaths, so
-                // reading the property again does not add them a second time.
+                // reading the property again does not build them a second time.
                 if (criticalPaths.Count != totalPaths) // don't want to build this twice if they are the same size
                 {
+                    criticalPaths.Clear();
                     foreach (string lastUID in longestNodes)
                     {
                         buildPath(lastUID);
@@ -617,15 +627,15 @@ namespace spalib.tools.criticalpath
         }
 
         /// <summary>
-        /// Smallest slack over every task on the lists already built; 100000 is the starting value
-        /// and is returned unchanged when there are no paths.
+        /// Smallest slack over every task on the critical paths; 100000 is the starting value and
+        /// is returned unchanged when there are no paths.
         /// </summary>
         private int calcSmallestSlack()
         {
             smallestSlack = 100000;
             try
             {
-                foreach (List<string> path in criticalPaths)
+                foreach (List<string> path in CriticalPaths)
                 {
 
                     foreach (string uid in path)
@@ -665,7 +675,7 @@ namespace spalib.tools.criticalpath
 
         public int SmallestSlack
         {
-            get { return smallestSlack; }
+            get { return calcSmallestSlack(); }
         }
 
         public List<MSProject.Task> taskListFromPath(List<string> path)
@@ -774,7 +784,7 @@ namespace spalib.tools.criticalpath
                         {
                             DateTime bStart = (DateTime)t.BaselineStart;
                             DateTime bFinish = (DateTime)t.BaselineFinish;
-                            int bDur = (int)t.Duration;
+                            int bDur = (int)t.BaselineDuration;
                         }
                         catch (Exception)
                         {

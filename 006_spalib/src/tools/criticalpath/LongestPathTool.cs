@@ -392,7 +392,7 @@ namespace spalib.tools.criticalpath {
                 // actually selected; otherwise the end of the project is used.
                 if (this.haveActiveTask && spalib.Properties.Settings.Default.LongestPathUseSelectedTask)
                     this.rbTask.Checked = true;
-                else
+                else if (spalib.Properties.Settings.Default.LongestPathUseSelectedTask)
                     this.rbEndOfProject.Checked = true;
             } catch (Exception) {
                 this.rbEndOfProject.Checked = true;
@@ -595,8 +595,8 @@ namespace spalib.tools.criticalpath {
             if (1 != total) {
                 plural = "s";
             }
-            // The "#,#" format groups thousands, so 12345 shows as "12,345".
-            this.textBoxMessages.AppendText("Found " + String.Format("{0:#,#}", total) + " path" + plural + ".\r\n");
+            // The "#,0" format groups thousands, so 12345 shows as "12,345", and 0 as "0".
+            this.textBoxMessages.AppendText("Found " + String.Format("{0:#,0}", total) + " path" + plural + ".\r\n");
 
             // A report is built only below 1000 paths; at 1000 or more the user is asked to rerun
             // with one path only.
@@ -604,11 +604,14 @@ namespace spalib.tools.criticalpath {
                 this.paths = cp.CriticalPaths;
 
                 String temp = buildReport(this.cbShowOnePath.Checked);
-                this.webBrowserLongestPath.Url = new Uri(temp);
-                // The report always goes to the same file name, so a complete refresh, together
-                // with the expires header in buildReport, keeps the browser from showing the
-                // previous run.
-                this.webBrowserLongestPath.Refresh(WebBrowserRefreshOption.Completely);
+                // An empty name means the report could not be written, which has been said.
+                if (temp != "") {
+                    this.webBrowserLongestPath.Url = new Uri(temp);
+                    // The report always goes to the same file name, so a complete refresh, together
+                    // with the expires header in buildReport, keeps the browser from showing the
+                    // previous run.
+                    this.webBrowserLongestPath.Refresh(WebBrowserRefreshOption.Completely);
+                }
 
                 this.textBoxMessages.AppendText(DateTime.Now + "\r\n");
 
@@ -759,9 +762,9 @@ namespace spalib.tools.criticalpath {
             String orig = url.OriginalString;
 
             // The report is loaded from a file whose name ends in .html, so those URLs must pass;
-            // every other navigation is cancelled unless it is one of the data links carrying a
-            // path number.
-            if (!orig.StartsWith("data") && !orig.EndsWith(".html"))
+            // every other navigation is cancelled, and the data links carrying a path number
+            // filter the path instead.
+            if (!orig.EndsWith(".html"))
                 e.Cancel = true;
 
             if (!orig.StartsWith("data"))

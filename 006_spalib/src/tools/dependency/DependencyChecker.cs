@@ -274,8 +274,13 @@ namespace spalib.tools.dependency {
             if (cp_in.Contains("/" + uid + "/")) {
                 cp_in = cp_in + uid.ToString() + "/";
                 cp = trim(cp_in, uid);
-                thePaths.Add(cp);
-                textBoxMessages.AppendText("Found: " + cp + "\r\n");
+                // A loop reached again, perhaps entered at another of its tasks, is found once:
+                // "/5/7/9/5/" is "/7/9/5/7/" turned round.
+                string loop = cp.Substring(cp.IndexOf('/', 1));
+                if (!thePaths.Exists(p => p.Length == cp.Length && (loop + loop.Substring(1)).Contains(p.Substring(p.IndexOf('/', 1))))) {
+                    thePaths.Add(cp);
+                    textBoxMessages.AppendText("Found: " + cp + "\r\n");
+                }
                 return;
             }
 
@@ -368,6 +373,9 @@ namespace spalib.tools.dependency {
         }
 
         private void doit() {
+            // Each check starts afresh, with no task processed and no loop found.
+            processed = null;
+            thePaths.Clear();
             textBoxMessages.AppendText(DateTime.Now + "\r\n");
             textBoxMessages.AppendText("Building successor table . . .\r\n");
 
@@ -398,8 +406,11 @@ namespace spalib.tools.dependency {
             textBoxMessages.AppendText("Job Complete.\r\n");
 
             string filePath = buildReport();
-            webBrowserDC.Url = new Uri(filePath);
-            webBrowserDC.Refresh(WebBrowserRefreshOption.Completely);
+            // An empty path means the report could not be written, which has been said.
+            if (filePath != "") {
+                webBrowserDC.Url = new Uri(filePath);
+                webBrowserDC.Refresh(WebBrowserRefreshOption.Completely);
+            }
         }
 
         private void buttonBegin_Click(object sender, EventArgs e) {
@@ -533,9 +544,9 @@ namespace spalib.tools.dependency {
         private void webBrowserDC_Navigating(object sender, WebBrowserNavigatingEventArgs e) {
             Uri u = e.Url;
             string url = u.OriginalString;
-            // Only data links and .html files may load, so the report itself opens while other
-            // links are cancelled.
-            if (!url.StartsWith("data") && !url.EndsWith(".html")) {
+            // Only .html files may load, so the report itself opens while other links are
+            // cancelled; a data link filters its chain instead.
+            if (!url.EndsWith(".html")) {
                 e.Cancel = true;
             }
 
