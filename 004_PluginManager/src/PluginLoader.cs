@@ -44,14 +44,22 @@ namespace PluginManager
                     Type[] types = pluginAss.GetTypes();
                     // Every non-abstract type implementing the interface is instantiated through
                     // its parameterless constructor and cast to T, so T must be that interface or
-                    // a base of it.
+                    // a base of it. A type that cannot be created is noted in LastError and the
+                    // other types are still loaded.
                     foreach (Type type in types)
                     {
                         if (!type.IsAbstract
                             && type.GetInterface(Interface.FullName) != null)
                         {
-                            object p = Activator.CreateInstance(type);
-                            Plugins.Add((T)p);
+                            try
+                            {
+                                object p = Activator.CreateInstance(type);
+                                Plugins.Add((T)p);
+                            }
+                            catch (Exception ex)
+                            {
+                                lastError = ex.Message;
+                            }
                         }
                     }
                 }
