@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MSProject = Microsoft.Office.Interop.MSProject;
-using BriveTro;
 using VeltaRen;     
 
 namespace BriveTro
@@ -63,8 +62,6 @@ namespace BriveTro
             DateTime today = DateTime.Today;
             CriteriaUtils utils = new CriteriaUtils();
             
-            bool res = true;
-
             Reset();
 
             bool projectSummaryTask;
@@ -98,9 +95,9 @@ namespace BriveTro
             // The percentage is stored in score, but GetScore returns matchCount. Callers see a
             // count, for example 2 rather than 2/40*100 = 5.
             if (totalCount > 0)
-                score = ((float) matchCount / (float) totalCount) * 100;
+                score = ((float) matchCount / totalCount) * 100;
             
-            return res;
+            return true;
         }
 
         public float GetScore()

@@ -30,8 +30,7 @@ namespace BriveTro
 
 		public string Description()
 		{
-			string desc = "A resource loaded project schedule should have resources assigned to all discrete tasks and should not have resources assigned to summary tasks. Resource planning requires that all discrete tasks be resource loaded in order to analyze and identify resource constraints or overloaded resources.\r\n\r\nCalculation is tasks without assigned resources as a percentage of incomplete tasks.";
-			return desc;
+			return "A resource loaded project schedule should have resources assigned to all discrete tasks and should not have resources assigned to summary tasks. Resource planning requires that all discrete tasks be resource loaded in order to analyze and identify resource constraints or overloaded resources.\r\n\r\nCalculation is tasks without assigned resources as a percentage of incomplete tasks.";
 		}
 
 		public string Version()
@@ -46,7 +45,6 @@ namespace BriveTro
 
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool results = true;
 			CriteriaUtils criteriaUtils = new CriteriaUtils();
 			Reset();
 			foreach (MSProject.Task task in tasks)
@@ -71,7 +69,7 @@ namespace BriveTro
 				// For 4 unresourced tasks among 80 incomplete ones the score is 5.
 				score = ((float)matchCount / totalCount) * 100;
 			}
-			return results;
+			return true;
 		}
 
 		public float GetScore()

@@ -47,8 +47,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool result = true;
-
             Reset();
 
             // When the project has no status date (shown as "NA"), today's date is used instead,
@@ -106,7 +104,7 @@ namespace BriveTro
             }
 
 
-            return result;
+            return true;
         }
 
         public float GetScore()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 
 using MSProject = Microsoft.Office.Interop.MSProject;
-using BriveTro;
 using VeltaRen;     
 
 namespace BriveTro
@@ -50,7 +49,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool res = true;
             Reset();
             
             CriteriaUtils utils = new CriteriaUtils();
@@ -63,11 +61,11 @@ namespace BriveTro
                     {
                         // The flag is reset for each child, so every child that lies outside the
                         // summary counts as its own match.
-                        bool operativeDate = false;
+                        bool outsideSummary = false;
 
                         foreach (MSProject.Task child in task.OutlineChildren)
                         {
-                            operativeDate = false;
+                            outsideSummary = false;
                             
                             // A missing baseline ("NA" or null) turns into DateTime.MinValue. A
                             // child with no baseline start therefore never counts as starting
@@ -75,15 +73,15 @@ namespace BriveTro
                             // a dated finish count as finishing late.
                             if (ParseProjectDate(child.BaselineStart) < ParseProjectDate(task.BaselineStart))
                             {
-                                operativeDate = true;
+                                outsideSummary = true;
                             }
 
                             if (ParseProjectDate(child.BaselineFinish) > ParseProjectDate(task.BaselineFinish))
                             {
-                                operativeDate = true;
+                                outsideSummary = true;
                             }
 
-                            if (operativeDate)
+                            if (outsideSummary)
                             {
                                 ++matchCount;
 
@@ -102,7 +100,7 @@ namespace BriveTro
             }
 
             // No percentage is computed, and GetScore returns the match count.
-            return res;
+            return true;
         }
 
         public float GetScore()

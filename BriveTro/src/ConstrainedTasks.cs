@@ -30,8 +30,7 @@ namespace BriveTro
 
 		public string Description()
 		{
-			string desc = "Tasks should rarely be artificially tied to dates. Durations and/or Resources combined with schedule logic and work day calendars should determine schedule dates. If a significant number of constrained dates are used, the schedule may not calculate the critical path and near critical paths correctly.\r\n\r\nCalculation is tasks with a constrained date as a percentage of total without an actual finish.";
-			return desc;
+			return "Tasks should rarely be artificially tied to dates. Durations and/or Resources combined with schedule logic and work day calendars should determine schedule dates. If a significant number of constrained dates are used, the schedule may not calculate the critical path and near critical paths correctly.\r\n\r\nCalculation is tasks with a constrained date as a percentage of total without an actual finish.";
 		}
 
 		public string Version()
@@ -46,7 +45,6 @@ namespace BriveTro
 		
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool results = true;
 			Reset();
 			CriteriaUtils criteriaUtils = new CriteriaUtils();
 			foreach (MSProject.Task task in tasks)
@@ -73,7 +71,7 @@ namespace BriveTro
 				// For 6 constrained tasks against 40 open ones the score is 15.
 				score = ((float)matchCount / totalCount) * 100;
 			}
-			return results;
+			return true;
 		}
 
 		public float GetScore()

@@ -49,8 +49,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool result = true;
-
             Reset();
 
             CriteriaUtils utils = new CriteriaUtils();
@@ -112,7 +110,7 @@ namespace BriveTro
             }
 
 
-            return result;
+            return true;
         }
 
 

@@ -109,11 +109,10 @@ namespace BriveTro
             tasks = project.Tasks;
             // Arrays are indexed by task ID, the number that predecessor entries give, and sized
             // NumberOfTasks + 1, so slot 0 is unused. Paths hold task IDs as well.
-            this.criticalPaths = new List<int>[(int)project.NumberOfTasks + 1];
-            this.criticalPathLengths = new int[(int)project.NumberOfTasks + 1];
+            this.criticalPaths = new List<int>[project.NumberOfTasks + 1];
+            this.criticalPathLengths = new int[project.NumberOfTasks + 1];
 
             bool useFloat = (bool)inputs[0].InputValue;
-            bool error = true;
 
             Reset();
 
@@ -218,15 +217,13 @@ namespace BriveTro
                 // Calculate the CPLI score
                 if (mostCriticalPathLength > 0)
                 {
-                    score = (float)((float)mostCriticalPathLength + (float)mostCriticalTotalSlack) / (float)mostCriticalPathLength * 100.0f;
+                    score = (float)(mostCriticalPathLength + mostCriticalTotalSlack) / mostCriticalPathLength * 100.0f;
                 }
             }
             catch (Exception)
             { }
 
-            // error is never cleared, so this always returns true. An empty project returns the
-            // same value earlier.
-            return error;
+            return true;
         }
 
         /// <summary>
@@ -238,7 +235,7 @@ namespace BriveTro
             //Add tasks that are not completed and whose finish date is after the status date
             if (statusDate <= (DateTime)task.Finish)
             {
-                criticalPath.Add((int)task.ID);
+                criticalPath.Add(task.ID);
                 int taskDuration = 0;
 
                 // Tasks already started only count the working time still left after the status
@@ -255,11 +252,11 @@ namespace BriveTro
                 {
                     if (task.Predecessors != string.Empty)
                     {
-                        char[] seperator = { ',' };
+                        char[] separator = { ',' };
                         char[] splittingChar = { 'F', 'S' };
                         // The Predecessors field is a comma-separated list. Each entry is parsed
                         // into a task ID and used to index both tasks and criticalPaths.
-                        string[] preds = task.Predecessors.Split(seperator);
+                        string[] preds = task.Predecessors.Split(separator);
 
                         int[] taskDurations = new int[preds.Length];
                         List<int>[] allPaths = new List<int>[preds.Length];
@@ -281,23 +278,23 @@ namespace BriveTro
                             int pathStartIdx = pred.LastIndexOf('\\');
                             int splitIdx = pred.IndexOfAny(splittingChar);
 
-                            int predTaskUID = 0;
+                            int predTaskId = 0;
                             if (pathStartIdx >= 0 && splitIdx >= 0)
                             {
                                 int taskEndIdx = pred.IndexOfAny(splittingChar, pathStartIdx);
-                                predTaskUID = int.Parse(pred.Substring(pathStartIdx + 1, taskEndIdx - pathStartIdx - 1));
+                                predTaskId = int.Parse(pred.Substring(pathStartIdx + 1, taskEndIdx - pathStartIdx - 1));
                             }
                             else if (splitIdx >= 0)
                             {
-                                predTaskUID = int.Parse(pred.Substring(0, splitIdx));
+                                predTaskId = int.Parse(pred.Substring(0, splitIdx));
                             }
                             else if (pathStartIdx >= 0)
                             {
-                                predTaskUID = int.Parse(pred.Substring(pathStartIdx + 1));
+                                predTaskId = int.Parse(pred.Substring(pathStartIdx + 1));
                             }
                             else
                             {
-                                predTaskUID = int.Parse(pred);
+                                predTaskId = int.Parse(pred);
                             }
 
                             // For links other than finish-to-start, such as SS, FF or SF, the
@@ -307,54 +304,54 @@ namespace BriveTro
                             // drops the rest of this task's predecessors.
                             if ((splitIdx >= 0) && (pred.Substring(splitIdx, 2) != "FS"))
                             {
-                                DateTime predTasktStart = (DateTime)tasks[predTaskUID].Start;
-                                DateTime predTasktFinish = (DateTime)tasks[predTaskUID].Finish;
+                                DateTime predTaskStart = (DateTime)tasks[predTaskId].Start;
+                                DateTime predTaskFinish = (DateTime)tasks[predTaskId].Finish;
                                 DateTime taskStart = (DateTime)task.Start;
                                 DateTime taskFinish = (DateTime)task.Finish;
 
-                                if (taskStart < predTasktStart)
+                                if (taskStart < predTaskStart)
                                 {
-                                    if (predTasktStart <= taskFinish)
+                                    if (predTaskStart <= taskFinish)
                                     {
-                                        if (taskFinish <= predTasktFinish)
-                                            criticalPathLength -= CalculateDuration(predTasktStart, taskFinish);
+                                        if (taskFinish <= predTaskFinish)
+                                            criticalPathLength -= CalculateDuration(predTaskStart, taskFinish);
                                         else
                                         {
-                                            if (statusDate <= predTasktStart)
-                                                criticalPathLength -= (int)tasks[predTaskUID].Duration;
+                                            if (statusDate <= predTaskStart)
+                                                criticalPathLength -= (int)tasks[predTaskId].Duration;
                                             else
-                                                criticalPathLength -= CalculateDuration(statusDate, predTasktFinish);
+                                                criticalPathLength -= CalculateDuration(statusDate, predTaskFinish);
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    if (predTasktStart <= taskStart && taskStart <= predTasktFinish)
+                                    if (predTaskStart <= taskStart && taskStart <= predTaskFinish)
                                     {
-                                        if (taskFinish <= predTasktFinish)
+                                        if (taskFinish <= predTaskFinish)
                                             criticalPathLength -= taskDuration;
                                         else
                                         {
-                                            if (statusDate <= predTasktFinish)
-                                                criticalPathLength -= CalculateDuration(taskStart, predTasktFinish);
+                                            if (statusDate <= predTaskFinish)
+                                                criticalPathLength -= CalculateDuration(taskStart, predTaskFinish);
                                         }
                                     }
                                 }
                             }
 
-                            // Memoised per unique id. A predecessor reached by several successors
+                            // Memoised per task ID. A predecessor reached by several successors
                             // is walked once, and its chain and length are reused. A cycle in the
                             // links would recurse without end.
-                            if (this.criticalPaths[predTaskUID] == null)
+                            if (this.criticalPaths[predTaskId] == null)
                             {
-                                BuildPathList(tasks[predTaskUID], ref allPaths[idx], ref taskDurations[idx]);
-                                this.criticalPaths[predTaskUID] = allPaths[idx];
-                                this.criticalPathLengths[predTaskUID] = taskDurations[idx];
+                                BuildPathList(tasks[predTaskId], ref allPaths[idx], ref taskDurations[idx]);
+                                this.criticalPaths[predTaskId] = allPaths[idx];
+                                this.criticalPathLengths[predTaskId] = taskDurations[idx];
                             }
                             else
                             {
-                                allPaths[idx] = this.criticalPaths[predTaskUID];
-                                taskDurations[idx] = this.criticalPathLengths[predTaskUID];
+                                allPaths[idx] = this.criticalPaths[predTaskId];
+                                taskDurations[idx] = this.criticalPathLengths[predTaskId];
                             }
                         }
 
@@ -510,12 +507,12 @@ namespace BriveTro
         {
             // Higher is better. A score of 100 means zero float, and negative float pushes the
             // score below 100.
-            ScoringStructure x = new ScoringStructure();
-            x.GradeType = GradingType.Higher_is_Better;
-            x.Left = 85;
-            x.Middle = 95;
-            x.Right = 0;
-            return x;
+            ScoringStructure scoring = new ScoringStructure();
+            scoring.GradeType = GradingType.Higher_is_Better;
+            scoring.Left = 85;
+            scoring.Middle = 95;
+            scoring.Right = 0;
+            return scoring;
         }
 
         /// <summary>

@@ -71,7 +71,6 @@ namespace BriveTro
 
             CriteriaUtils utils = new CriteriaUtils();
 
-            bool result = true;
             Reset();
             foreach (MSProject.Task task in tasks)
             {
@@ -82,23 +81,17 @@ namespace BriveTro
                     continue;
                 }
 
-                DateTime start = DateTime.MinValue;
-                DateTime finnish = DateTime.MinValue;
-                DateTime actualStart = DateTime.MinValue;
-                DateTime actualFinish = DateTime.MinValue;
-
-
-                start = utils.GetProjectPlannedStart(task);
-                finnish = utils.GetProjectPlannedFinish(task);
-                actualStart = utils.GetProjectActualStart(task);
-                actualFinish = utils.GetProjectActualFinish(task);
+                DateTime start = utils.GetProjectPlannedStart(task);
+                DateTime finish = utils.GetProjectPlannedFinish(task);
+                DateTime actualStart = utils.GetProjectActualStart(task);
+                DateTime actualFinish = utils.GetProjectActualFinish(task);
 
             
 
                 // An unset actual date is detected as DateTime.MinValue, which assumes the
                 // utilities return MinValue for a missing date.
                 if ((start <= statusDate && actualStart == DateTime.MinValue) ||
-                    (finnish <= statusDate && actualFinish == DateTime.MinValue))
+                    (finish <= statusDate && actualFinish == DateTime.MinValue))
                 {
                     matchCount++;
                     markedTasks.Add(task.UniqueID);
@@ -112,7 +105,7 @@ namespace BriveTro
 
 
 
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -120,7 +113,7 @@ namespace BriveTro
         /// </summary>
         public float GetScore()
         {
-            return (float)matchCount;
+            return matchCount;
         }
 
         public int GetMatched()

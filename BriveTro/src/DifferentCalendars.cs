@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MSProject = Microsoft.Office.Interop.MSProject;
-using BriveTro;
 using VeltaRen;     
 
 namespace BriveTro
@@ -49,8 +48,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool res = true;
-
             Reset();
 
             CriteriaUtils utils = new CriteriaUtils();
@@ -85,7 +82,7 @@ namespace BriveTro
             // The score is the count of tasks that differ, not a percentage.
             score = matchCount;
             
-            return res;
+            return true;
         }
         
         public float GetScore()

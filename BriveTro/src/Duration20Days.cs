@@ -53,7 +53,6 @@ namespace BriveTro
 
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool goodCalc = true;
 			CriteriaUtils utils = new CriteriaUtils();
 			Reset();
 			foreach (MSProject.Task task in tasks)
@@ -80,8 +79,8 @@ namespace BriveTro
 			
 			// With no effort tasks the score stays 0 rather than dividing by zero.
 			if (0 < totalCount)
-				score = ((float)matchCount / (float)totalCount) * 100;
-			return goodCalc;
+				score = ((float)matchCount / totalCount) * 100;
+			return true;
 		}
 
 		public float GetScore()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MSProject = Microsoft.Office.Interop.MSProject;
-using BriveTro;
 using VeltaRen;     
 
 namespace BriveTro
@@ -53,8 +52,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool res = true;
-
             Reset();
 
             CriteriaUtils utils = new CriteriaUtils();
@@ -83,9 +80,9 @@ namespace BriveTro
 
             // For example, 7 short tasks out of 28 effort tasks gives 25.
             if (totalCount > 0)
-                score = ((float) matchCount / (float) totalCount) * 100;
+                score = ((float) matchCount / totalCount) * 100;
             
-            return res;
+            return true;
         }
 
         public float GetScore()

@@ -55,8 +55,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool result = true;
-
             Reset();
             // The inputs are read again on every run, so values given through SetInputs take
             // effect on the next calculation.
@@ -74,8 +72,7 @@ namespace BriveTro
                         // Summaries and milestones are excluded from the matches even when their
                         // duration passes the comparison.
                         bool sumTask = utils.IsSummaryTask(task);
-                        bool milestone = false;
-                        milestone = utils.GetProjectMilestone(task);
+                        bool milestone = utils.GetProjectMilestone(task);
                         if (milestone == false && sumTask == false)
                         {
                             matchCount++;
@@ -98,7 +95,7 @@ namespace BriveTro
             }
 
 
-            return result;
+            return true;
         }
 
         public float GetScore()

@@ -31,8 +31,7 @@ namespace BriveTro
 
 		public string Description()
 		{
-			string desc = "Effort tasks as a percentage of all tasks.";
-			return desc;
+			return "Effort tasks as a percentage of all tasks.";
 		}
 
 		public string Version()
@@ -47,7 +46,6 @@ namespace BriveTro
 
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool results = true;
 			Reset();
 			CriteriaUtils criteriaUtils = new CriteriaUtils();
 			foreach (MSProject.Task task in tasks)
@@ -69,7 +67,7 @@ namespace BriveTro
 			{
 				score = ((float)matchCount / totalCount) * 100;
 			}
-			return results;
+			return true;
 		}
 
 		public float GetScore()

@@ -31,8 +31,7 @@ namespace BriveTro
 
 		public string Description()
 		{
-			string desc = "An actual finish date should never be before an actual start date.\r\n\r\nCalculation is tasks with actual finish dates before the actual start dates as a percentage of effort tasks.";
-			return desc;
+			return "An actual finish date should never be before an actual start date.\r\n\r\nCalculation is tasks with actual finish dates before the actual start dates as a percentage of effort tasks.";
 		}
 
 		public string Version()
@@ -47,7 +46,6 @@ namespace BriveTro
 
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool results = true;
 			Reset();
 			CriteriaUtils criteriaUtils = new CriteriaUtils();
 			foreach (MSProject.Task task in tasks)
@@ -73,7 +71,7 @@ namespace BriveTro
 				// with the Count score type.
 				score = ((float)matchCount / totalCount) * 100;
 			}
-			return results;
+			return true;
 		}
 
 		public float GetScore()

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Collections.Generic;
 
 using VeltaRen;
@@ -45,8 +44,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool result = true;
-
             Reset();
 
             CriteriaUtils utils = new CriteriaUtils();
@@ -77,7 +74,7 @@ namespace BriveTro
                 score = (((float)matchCount / totalCount) * 100.0f);
             }
 
-            return result;
+            return true;
         }
 
         public float GetScore()

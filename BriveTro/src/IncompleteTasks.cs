@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MSProject = Microsoft.Office.Interop.MSProject;
-using BriveTro;
 using VeltaRen;     
 
 namespace BriveTro
@@ -49,8 +48,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool res = true;
-
             CriteriaUtils utils = new CriteriaUtils();
             // Reset has to run before counting, because the counters and the marked list keep
             // their values from the previous run.
@@ -75,9 +72,9 @@ namespace BriveTro
             // With no effort tasks the score stays at the 0 that Reset set, so there is no
             // division by zero.
             if (totalCount > 0)
-                score = ((float) matchCount / (float) totalCount) * 100;
+                score = ((float) matchCount / totalCount) * 100;
        
-            return res;
+            return true;
         }
         
         public float GetScore()

@@ -45,8 +45,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool result = true;
-
             Reset();
 
             CriteriaUtils utils = new CriteriaUtils();
@@ -72,7 +70,7 @@ namespace BriveTro
             }
 
 
-            return result;
+            return true;
         }
 
         public float GetScore()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MSProject = Microsoft.Office.Interop.MSProject;
-using BriveTro;
 using VeltaRen;     
 
 namespace BriveTro
@@ -49,8 +48,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool res = true;
-
             Reset();
 
             CriteriaUtils utils = new CriteriaUtils();
@@ -79,9 +76,9 @@ namespace BriveTro
 
             // When nothing is unfinished, the score stays 0.
             if (totalCount > 0)
-                score = ((float) matchCount / (float) totalCount) * 100;
+                score = ((float) matchCount / totalCount) * 100;
             
-            return res;
+            return true;
         }
 
         public float GetScore()

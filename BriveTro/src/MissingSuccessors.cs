@@ -47,8 +47,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool result = true;
-
             Reset();
 
             CriteriaUtils utils = new CriteriaUtils();
@@ -78,7 +76,7 @@ namespace BriveTro
                 score = (((float)matchCount / totalCount) * 100.0f);
             }
 
-            return result;
+            return true;
         }
 
         public float GetScore()

@@ -30,8 +30,7 @@ namespace BriveTro
 
 		public string Description()
 		{
-			string desc = "All tasks should have a Work Breakdown Structure (WBS) identifier assigned. The WBS is the key to cost schedule integration. A missing WBS identifier gives the appearance of work being done that is not within the budget or scope of the program.\r\n\r\nCalculation is tasks with missing WBS as a percentage of all tasks.";
-			return desc;
+			return "All tasks should have a Work Breakdown Structure (WBS) identifier assigned. The WBS is the key to cost schedule integration. A missing WBS identifier gives the appearance of work being done that is not within the budget or scope of the program.\r\n\r\nCalculation is tasks with missing WBS as a percentage of all tasks.";
 		}
 
 		public string Version()
@@ -46,7 +45,6 @@ namespace BriveTro
 
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool results = true;
 			CriteriaUtils criteriaUtils = new CriteriaUtils();
 			// Reset runs before counting so a reused instance never carries counts or marked IDs
 			// over from an earlier project.
@@ -72,7 +70,7 @@ namespace BriveTro
 				// The float cast keeps the fraction; with 3 of 40 tasks matched the score is 7.5.
 				score = ((float)matchCount / totalCount) * 100;
 			}
-			return results;
+			return true;
 		}
 
 		public float GetScore()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MSProject = Microsoft.Office.Interop.MSProject;
-using BriveTro;
 using VeltaRen;     
 
 namespace BriveTro
@@ -50,8 +49,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool res = true;
-
             Reset();
 
             CriteriaUtils util = new CriteriaUtils();
@@ -80,7 +77,7 @@ namespace BriveTro
             // The score is the match count, so 3 flagged tasks give a score of 3.
             score = matchCount;
             
-            return res;
+            return true;
         }
         
         public float GetScore()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 
 using MSProject = Microsoft.Office.Interop.MSProject;
-using BriveTro;
 using VeltaRen;     
 
 namespace BriveTro
@@ -50,8 +49,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool res = true;
-
             Reset();
 
             CriteriaUtils utils = new CriteriaUtils();
@@ -78,9 +75,9 @@ namespace BriveTro
             // For example, 6 matches out of 40 tasks gives 15, which sits at the first grading
             // limit.
             if (totalCount > 0)
-                score = ((float) matchCount / (float) totalCount) * 100;
+                score = ((float) matchCount / totalCount) * 100;
             
-            return res;
+            return true;
         }
 
         public float GetScore()

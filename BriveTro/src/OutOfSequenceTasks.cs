@@ -32,8 +32,7 @@ namespace BriveTro
 
 		public string Description()
 		{
-			string desc = "Determines tasks that have begun when their predecessors or successors are not 100% complete";
-			return desc;
+			return "Determines tasks that have begun when their predecessors or successors are not 100% complete";
 		}
 
 		public string Version()
@@ -54,7 +53,6 @@ namespace BriveTro
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
 			TaskDependencyHelper TDHelper = new TaskDependencyHelper(tasks);
-			bool results = true;
 			Reset();
 			CriteriaUtils criteriaUtils = new CriteriaUtils();
 
@@ -87,37 +85,36 @@ namespace BriveTro
 							MSProject.Task PredecessorTask = taskDictionary[predecessor];
 							if (PredecessorTask != null)
                             {
-								bool externalTask = (bool)PredecessorTask.ExternalTask;
+								bool externalTask = PredecessorTask.ExternalTask;
 								// Skips a task listed as its own predecessor unless it is
 								// external.
 								if (((PredecessorTask.UniqueID != task.UniqueID) || (externalTask)))
 								{
 									// Each flag is true when the matching actual date is set, i.e.
 									// not DateTime.MinValue.
-									bool AFFlag = false, ASFlag = false, AarfInvalid = false, AabfValid = false;
-									DateTime ALANotInvalid = DateTime.MinValue, ALPNotInvalid = DateTime.MinValue, AAFNotInvalid = DateTime.MinValue, AAENotInvalid = DateTime.MinValue;
-									ALPNotInvalid = criteriaUtils.GetProjectActualStart(task);
-									ALANotInvalid = criteriaUtils.GetProjectActualFinish(task);
-									AAENotInvalid = criteriaUtils.GetProjectActualStart(PredecessorTask);
-									AAFNotInvalid = criteriaUtils.GetProjectActualFinish(PredecessorTask);
-									if (ALANotInvalid != DateTime.MinValue)
+									bool taskFinished = false, taskStarted = false, predecessorFinished = false, predecessorStarted = false;
+									DateTime taskActualStart = criteriaUtils.GetProjectActualStart(task);
+									DateTime taskActualFinish = criteriaUtils.GetProjectActualFinish(task);
+									DateTime predecessorActualStart = criteriaUtils.GetProjectActualStart(PredecessorTask);
+									DateTime predecessorActualFinish = criteriaUtils.GetProjectActualFinish(PredecessorTask);
+									if (taskActualFinish != DateTime.MinValue)
 									{
-										AFFlag = true;
+										taskFinished = true;
 									}
-									if (AAFNotInvalid != DateTime.MinValue)
+									if (predecessorActualFinish != DateTime.MinValue)
 									{
-										AarfInvalid = true;
+										predecessorFinished = true;
 									}
-									if (ALPNotInvalid != DateTime.MinValue)
+									if (taskActualStart != DateTime.MinValue)
 									{
-										ASFlag = true;
+										taskStarted = true;
 									}
-									if (AAENotInvalid != DateTime.MinValue)
+									if (predecessorActualStart != DateTime.MinValue)
 									{
-										AabfValid = true;
+										predecessorStarted = true;
 									}
 
-									bool checkSuccessor = false;
+									bool outOfSequence = false;
 									// The link type of this predecessor pair, read from the
 									// predecessor's successors; finish-to-start when absent.
 									MSProject.PjTaskLinkType lType = GetRelationship(task, PredecessorTask.UniqueIDSuccessors);
@@ -126,49 +123,49 @@ namespace BriveTro
 										// Finish-to-finish is broken when this task finished
 										// before its predecessor did.
 										case MSProject.PjTaskLinkType.pjFinishToFinish:
-											if (AFFlag)
+											if (taskFinished)
 											{
-												if (!AarfInvalid)
+												if (!predecessorFinished)
 												{
-													checkSuccessor = true;
+													outOfSequence = true;
 												}
 											}
 											break;
 										// Finish-to-start is broken when this task started before
 										// its predecessor finished.
 										case MSProject.PjTaskLinkType.pjFinishToStart:
-											if (!AarfInvalid)
+											if (!predecessorFinished)
 											{
-												if (ASFlag)
+												if (taskStarted)
 												{
-													checkSuccessor = true;
+													outOfSequence = true;
 												}
 											}
 											break;
 										// Start-to-finish is broken when this task finished before
 										// its predecessor started.
 										case MSProject.PjTaskLinkType.pjStartToFinish:
-											if (AFFlag)
+											if (taskFinished)
 											{
-												if (!AabfValid)
+												if (!predecessorStarted)
 												{
-													checkSuccessor = true;
+													outOfSequence = true;
 												}
 											}
 											break;
 										// Start-to-start is broken when this task started before
 										// its predecessor started.
 										case MSProject.PjTaskLinkType.pjStartToStart:
-											if (ASFlag)
+											if (taskStarted)
 											{
-												if (!AabfValid)
+												if (!predecessorStarted)
 												{
-													checkSuccessor = true;
+													outOfSequence = true;
 												}
 											}
 											break;
 									}
-									if (checkSuccessor)
+									if (outOfSequence)
 									{
                                         // A line is added for every offending predecessor, while
                                         // the task is marked and counted only once.
@@ -188,7 +185,7 @@ namespace BriveTro
 					}
 				}
 			}
-			return results;
+			return true;
 		}
 
 		/// <summary>
@@ -204,10 +201,10 @@ namespace BriveTro
 			{
 				MSProject.PjTaskLinkType entRel = MSProject.PjTaskLinkType.pjFinishToStart;
 				string nextId = taskent;
-				int forwardSlash = nextId.LastIndexOf('\\');
-				if (forwardSlash != -1)
+				int backslash = nextId.LastIndexOf('\\');
+				if (backslash != -1)
 				{
-					nextId = nextId.Substring(forwardSlash, nextId.Length - forwardSlash).Trim(new char[] { '\\' });
+					nextId = nextId.Substring(backslash, nextId.Length - backslash).Trim(new char[] { '\\' });
 				}
 				nextId = nextId.Split('+', '-')[0].Trim();
 				// IDs of two characters or fewer are never checked for a suffix, so "5FF" is

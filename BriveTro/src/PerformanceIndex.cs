@@ -60,7 +60,6 @@ namespace BriveTro
 			CriteriaFieldType numeratorField = (CriteriaFieldType)inputs[0].InputValue;
 			CriteriaFieldType denominatorField = (CriteriaFieldType)inputs[1].InputValue;
 
-			bool goodCalc = true;
 			Reset();
 			CriteriaUtils utils = new CriteriaUtils();
 			foreach (MSProject.Task task in tasks)
@@ -93,7 +92,7 @@ namespace BriveTro
 			// e.g. 90/100 and 10/5 give 100/105 ≈ 0.95, not 1.45.
 			if (0 < denominatorTotal)
 				score = (float)(numeratorTotal / denominatorTotal);
-			return goodCalc;
+			return true;
 		}
 
 

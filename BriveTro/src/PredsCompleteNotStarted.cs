@@ -45,8 +45,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool result = true;
-
             Reset();
 
             CriteriaUtils utils = new CriteriaUtils();
@@ -120,7 +118,7 @@ namespace BriveTro
                 score = (((float)matchCount / totalCount) * 100.0f);
             }
 
-            return result;
+            return true;
         }
 
         public float GetScore()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 
 using MSProject = Microsoft.Office.Interop.MSProject;
-using BriveTro;
 using VeltaRen;
 
 namespace BriveTro
@@ -51,8 +50,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool res = true;
-
             Reset();
 
             // Is there a status date?
@@ -67,7 +64,7 @@ namespace BriveTro
                 score = -1;
             }
 
-            return res;
+            return true;
         }
 
         public float GetScore()

@@ -51,7 +51,6 @@ namespace BriveTro
 
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool goodCalc = true;
 			Reset();
 			CriteriaUtils utils = new CriteriaUtils();
 			foreach (MSProject.Task task in tasks)
@@ -96,7 +95,7 @@ namespace BriveTro
 			// reads as 0 rather than undefined.
 			if (0 < denominatorTotal)
 				score = (float)(numeratorTotal / denominatorTotal);
-			return goodCalc;
+			return true;
 		}
 
 		public float GetScore()

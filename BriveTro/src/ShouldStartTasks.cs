@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using MSProject = Microsoft.Office.Interop.MSProject;
-using BriveTro;
 using VeltaRen;
 
 namespace BriveTro
@@ -73,8 +72,6 @@ namespace BriveTro
                     taskUIDDictionary.Add(task.UniqueID.ToString(), task);
                 }
             }
-
-            bool res = true;
 
             // Reset comes after the lookup tables are built, because those tables are locals and
             // do not depend on its state.
@@ -147,9 +144,9 @@ namespace BriveTro
             }
             // For example, 3 matches out of 60 tasks gives 5, which is the first grading limit.
             if (totalCount > 0)
-                score = ((float)matchCount / (float)totalCount) * 100;
+                score = ((float)matchCount / totalCount) * 100;
 
-            return res;
+            return true;
 
         }
 

@@ -71,7 +71,6 @@ namespace BriveTro
 					days = (int)input.InputValue;
 				}
 			}
-			bool goodCalc = true;
 			Reset();
 			CriteriaUtils util = new CriteriaUtils();
 			foreach (MSProject.Task task in tasks)
@@ -102,8 +101,8 @@ namespace BriveTro
 			}
 			// With no incomplete tasks the score stays 0 rather than dividing by zero.
 			if (0 < totalCount)
-				score = ((float)matchCount / (float)totalCount) * 100;
-			return goodCalc;
+				score = ((float)matchCount / totalCount) * 100;
+			return true;
 		}
 
 		bool SlackConditionMet(CriteriaUtils utils, MSProject.Task task, int days, CriteriaOperatorType opType)

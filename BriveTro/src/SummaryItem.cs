@@ -51,8 +51,6 @@ namespace BriveTro
 
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool result = true;
-
             // Reset first so that running the same instance twice does not add the second run's
             // counts and marked tasks to the first.
             Reset();
@@ -81,7 +79,7 @@ namespace BriveTro
             }
 
 
-            return result;
+            return true;
         }
 
         public float GetScore()

@@ -48,7 +48,6 @@ namespace BriveTro
 
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool goodCalc = true;
 			Reset();
 			CriteriaUtils utils = new CriteriaUtils();
 			foreach (MSProject.Task task in tasks)
@@ -70,8 +69,8 @@ namespace BriveTro
 			}
 			
 			if (0 < totalCount)
-				score = ((float)matchCount / (float)totalCount) * 100;
-			return goodCalc;
+				score = ((float)matchCount / totalCount) * 100;
+			return true;
 		}
 
 		/// <summary>
@@ -80,7 +79,7 @@ namespace BriveTro
 		/// </summary>
 		public float GetScore()
 		{
-			return (float)matchCount;
+			return matchCount;
 		}
 
 		public int GetMatched()

@@ -46,8 +46,6 @@ namespace BriveTro
         }
         public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
         {
-            bool result = true;
-
             Reset();
 
             CriteriaUtils utils = new CriteriaUtils();
@@ -71,7 +69,7 @@ namespace BriveTro
             }
 
 
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -80,7 +78,7 @@ namespace BriveTro
         /// </summary>
         public float GetScore()
         {
-            return (float) matchCount;
+            return matchCount;
         }
 
         public int GetMatched()

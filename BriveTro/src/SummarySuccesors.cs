@@ -29,8 +29,7 @@ namespace BriveTro
 
 		public string Description()
 		{
-			string desc = "Summary tasks should not have predecessors or successors. Many scheduling software applications have difficulty calculating dates and critical paths when summary tasks and detail tasks are linked.";
-			return desc;
+			return "Summary tasks should not have predecessors or successors. Many scheduling software applications have difficulty calculating dates and critical paths when summary tasks and detail tasks are linked.";
 		}
 
 		public string Version()
@@ -45,7 +44,6 @@ namespace BriveTro
 
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool results = true;
 			Reset();
 			CriteriaUtils criteriaUtils = new CriteriaUtils();
 			foreach (MSProject.Task task in tasks)
@@ -63,7 +61,7 @@ namespace BriveTro
 			}
 			// The score is the raw count, with no percentage, matching the Count score type.
 			score = matchCount;
-			return results;
+			return true;
 		}
 
 		public float GetScore()

@@ -30,8 +30,7 @@ namespace BriveTro
 
 		public string Description()
 		{
-			string desc = "Baseline dates for tasks and milestones should be established in the project schedule early in the program. For large projects involving a customer, the contract may require this to be done in 60 to 90 days after the start date and prior to a formal review.\r\n\r\nCalculation is tasks with out a baseline finish as a percentage of incomplete tasks and milestones.";
-			return desc;
+			return "Baseline dates for tasks and milestones should be established in the project schedule early in the program. For large projects involving a customer, the contract may require this to be done in 60 to 90 days after the start date and prior to a formal review.\r\n\r\nCalculation is tasks with out a baseline finish as a percentage of incomplete tasks and milestones.";
 		}
 
 		public string Version()
@@ -46,14 +45,13 @@ namespace BriveTro
 
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool results = true;
 			Reset();
 			CriteriaUtils criteriaUtils = new CriteriaUtils();
 			foreach (MSProject.Task task in tasks)
 			{
 				if (task != null)
                 {
-					DateTime dt = criteriaUtils.GetProjectActualFinish(task);
+					DateTime actualFinish = criteriaUtils.GetProjectActualFinish(task);
 					// Only unfinished non-summary tasks are matched.
 					if (criteriaUtils.IsMissingBaselineTask(task))
 					{
@@ -61,7 +59,7 @@ namespace BriveTro
 						markedTasks.Add(task.UniqueID);
 					}
 					// DateTime.MinValue from the helper means no actual finish.
-					if ((dt == DateTime.MinValue) && (!criteriaUtils.GetProjectSummaryTask(task)))
+					if ((actualFinish == DateTime.MinValue) && (!criteriaUtils.GetProjectSummaryTask(task)))
 					{
 						totalCount++;
 					}
@@ -71,7 +69,7 @@ namespace BriveTro
 			{
 				score = ((float)matchCount / totalCount) * 100;
 			}
-			return results;
+			return true;
 		}
 
 		public float GetScore()

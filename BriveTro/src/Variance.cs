@@ -24,18 +24,17 @@ namespace BriveTro
 
 		public string Author()
 		{
-			return "Belrovel Software";
+			return CriteriaGlobals.Author;
 		}
 
 		public string Description()
 		{
-			string desc = "Is there variance between the planned and actual start and finish dates?";
-			return desc;
+			return "Is there variance between the planned and actual start and finish dates?";
 		}
 
 		public string Version()
 		{
-			return "1.0";
+			return CriteriaGlobals.CriteriaVersion;
 		}
 
 		public string id()
@@ -45,7 +44,6 @@ namespace BriveTro
 
 		public bool PerformCalculation(MSProject.Project project, List<MSProject.Task> tasks)
 		{
-			bool results = true;
 			Reset();
 			DateTime statusDate = DateTime.Now;
 			// Project reports a missing status date as "NA"; the current time then serves as the
@@ -59,18 +57,18 @@ namespace BriveTro
 			foreach (MSProject.Task task in tasks)
 			{
 				bool addBecauseVariance = false;
-				DateTime baselineStart = criteriaUtils.GetProjectBaselineStart((MSProject.Task) task);
-				DateTime baselineFinish = criteriaUtils.GetProjectBaselineFinish((MSProject.Task)task);
-				DateTime plannedStart = criteriaUtils.GetProjectPlannedStart((MSProject.Task)task);
-				DateTime plannedFinish = criteriaUtils.GetProjectPlannedFinish((MSProject.Task) task);
-				DateTime actualStart = criteriaUtils.GetProjectActualStart((MSProject.Task)task);
-				DateTime actualFinish = criteriaUtils.GetProjectActualFinish((MSProject.Task)task);
+				DateTime baselineStart = criteriaUtils.GetProjectBaselineStart(task);
+				DateTime baselineFinish = criteriaUtils.GetProjectBaselineFinish(task);
+				DateTime plannedStart = criteriaUtils.GetProjectPlannedStart(task);
+				DateTime plannedFinish = criteriaUtils.GetProjectPlannedFinish(task);
+				DateTime actualStart = criteriaUtils.GetProjectActualStart(task);
+				DateTime actualFinish = criteriaUtils.GetProjectActualFinish(task);
 				DateTime baseStart, baseFinish;
 
 				// DateTime.MinValue marks a missing baseline, so planned dates stand in for it.
 				if (baselineStart != DateTime.MinValue)
 				{
-					baseStart = (DateTime)baselineStart;
+					baseStart = baselineStart;
 				}
 				else
 				{
@@ -79,7 +77,7 @@ namespace BriveTro
 
 				if (baselineFinish != DateTime.MinValue)
 				{
-					baseFinish = (DateTime)baselineFinish;
+					baseFinish = baselineFinish;
 				}
 				else
 				{
@@ -119,7 +117,7 @@ namespace BriveTro
 			{
 				score = ((float)matchCount / totalCount) * 100;
 			}
-			return results;
+			return true;
 		}
 
 		public float GetScore()
