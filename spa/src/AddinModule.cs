@@ -19,7 +19,7 @@ namespace spa {
 		private ImageList imagesToolbar;
 		private AddinExpress.MSO.ADXCommandBarButton adxcbScore;
 		private AddinExpress.MSO.ADXCommandBarButton adxcbSwitch;
-		private AddinExpress.MSO.ADXCommandBarButton Help;
+		private AddinExpress.MSO.ADXCommandBarButton adxcbHelp;
 		private AddinExpress.MSO.ADXProjectAppEvents adxProjectEvents;
 		private System.ComponentModel.IContainer components = null;
 
@@ -56,7 +56,7 @@ namespace spa {
 			this.adxcbScore = new AddinExpress.MSO.ADXCommandBarButton(this.components);
 			this.imagesToolbar = new System.Windows.Forms.ImageList(this.components);
 			this.adxcbSwitch = new AddinExpress.MSO.ADXCommandBarButton(this.components);
-			this.Help = new AddinExpress.MSO.ADXCommandBarButton(this.components);
+			this.adxcbHelp = new AddinExpress.MSO.ADXCommandBarButton(this.components);
 			this.adxProjectEvents = new AddinExpress.MSO.ADXProjectAppEvents(this.components);
 			// 
 			// spaCommandBar1
@@ -65,7 +65,7 @@ namespace spa {
 			this.spaCommandBar1.CommandBarTag = "619a66b3-6b81-43ba-98c7-9aea79c11a38";
 			this.spaCommandBar1.Controls.Add(this.adxcbScore);
 			this.spaCommandBar1.Controls.Add(this.adxcbSwitch);
-			this.spaCommandBar1.Controls.Add(this.Help);
+			this.spaCommandBar1.Controls.Add(this.adxcbHelp);
 			this.spaCommandBar1.Position = AddinExpress.MSO.ADXMsoBarPosition.adxMsoBarTop;
 			this.spaCommandBar1.SupportedApps = AddinExpress.MSO.ADXOfficeHostApp.ohaProject;
 			this.spaCommandBar1.UpdateCounter = 7;
@@ -103,17 +103,17 @@ namespace spa {
 			this.adxcbSwitch.UpdateCounter = 9;
 			this.adxcbSwitch.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.adxcbSwitch_Click);
 			// 
-			// Help
+			// adxcbHelp
 			// 
-			this.Help.Caption = "Help";
-			this.Help.ControlTag = "98e250ea-09f9-4482-8d17-796fde89108a";
-			this.Help.Image = 2;
-			this.Help.ImageList = this.imagesToolbar;
-			this.Help.ImageTransparentColor = System.Drawing.Color.Black;
-			this.Help.Style = AddinExpress.MSO.ADXMsoButtonStyle.adxMsoButtonIconAndCaption;
-			this.Help.TooltipText = "How to use Belrovel Project Analyzer";
-			this.Help.UpdateCounter = 9;
-			this.Help.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.Help_Click);
+			this.adxcbHelp.Caption = "Help";
+			this.adxcbHelp.ControlTag = "98e250ea-09f9-4482-8d17-796fde89108a";
+			this.adxcbHelp.Image = 2;
+			this.adxcbHelp.ImageList = this.imagesToolbar;
+			this.adxcbHelp.ImageTransparentColor = System.Drawing.Color.Black;
+			this.adxcbHelp.Style = AddinExpress.MSO.ADXMsoButtonStyle.adxMsoButtonIconAndCaption;
+			this.adxcbHelp.TooltipText = "How to use Belrovel Project Analyzer";
+			this.adxcbHelp.UpdateCounter = 9;
+			this.adxcbHelp.Click += new AddinExpress.MSO.ADXClick_EventHandler(this.adxcbHelp_Click);
 			// 
 			// AddinModule
 			// 
@@ -313,7 +313,7 @@ namespace spa {
 
 
 
-		private void Help_Click(object sender) {
+		private void adxcbHelp_Click(object sender) {
 			try {
 				// The help page is looked up under a help folder beside the add-in, not on the
 				// network.
@@ -322,7 +322,7 @@ namespace spa {
 
 			}
 			catch (Exception ex) {
-				Globals.Log.WriteLogLine(LogType.Warning, "Help_Click");
+				Globals.Log.WriteLogLine(LogType.Warning, "adxcbHelp_Click");
 				Globals.Log.WriteLogLine(LogType.Warning, ex.Message);
 				Globals.Log.WriteLogLine(LogType.Warning, ex.StackTrace);
 			}
