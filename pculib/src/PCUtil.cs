@@ -71,10 +71,7 @@ namespace pculib
 
         public Microsoft.Office.Interop.MSProject.Application LaunchProject()
         {
-            Microsoft.Office.Interop.MSProject.Application retobj = 
-                launchProjectViaProcess();
-
-            return retobj;
+            return launchProjectViaProcess();
         }
 
         public void applySPACommandLineSafePatch()
@@ -127,10 +124,10 @@ namespace pculib
                 string[] keys = subkey.GetSubKeyNames();
                 foreach (string key in keys)
                 {
-                    RegistryKey key2 = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\" + key);
+                    RegistryKey entry = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\" + key);
                     // Entries without DisplayName are skipped; a subkey that cannot be opened
-                    // makes key2 null and ends the whole scan with RET_ERROR.
-                    object o = key2.GetValue("DisplayName");
+                    // makes entry null and ends the whole scan with RET_ERROR.
+                    object o = entry.GetValue("DisplayName");
                     if (o == null)
                     {
                         continue;
@@ -164,8 +161,8 @@ namespace pculib
                 string[] keys = subkey.GetSubKeyNames();
                 foreach (string key in keys)
                 {
-                    RegistryKey key2 = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\" + key);
-                    object o = key2.GetValue("DisplayName");
+                    RegistryKey entry = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\" + key);
+                    object o = entry.GetValue("DisplayName");
                     if (o == null)
                     {
                         continue;
@@ -200,12 +197,10 @@ namespace pculib
                     break;
                 }
             }
-            string values  = "";
-            values = key;
             // No interop entry yields RET_ERROR (-1), which has the same value as
             // PIA_PROJECT_NOT_FOUND; a missing Global key makes OpenSubKey return null and the
             // next call throws instead.
-            if (values == "")
+            if (key == "")
             {
                 return RET_ERROR;
             }
@@ -214,29 +209,29 @@ namespace pculib
             //"Microsoft.Office.Interop.MSProject,policy.11.0.,version=\"11.0.0.0\",publicKeyToken=\"71E9BCE111E9429C\",culture=\"neutral\"="
             // see http://www.codeproject.com/dotnet/determine_fw_version.asp
             // this looks like info obtained from .net's Fusion (find library) API
-            string[] values_split0 = values.Split(',');
-            string part1 = values_split0[0]; //Microsoft.Office.Interop.MSProject
-            string part2 = values_split0[1]; //policy.11.0.;version
+            string[] parts = key.Split(',');
+            string part1 = parts[0]; //Microsoft.Office.Interop.MSProject
+            string part2 = parts[1]; //policy.11.0.;version
             if (part1 != "Microsoft.Office.Interop.MSProject")
             {
                 return RET_ERROR;
             }
             //the 2nd subpart serves as both a part number and a version
-            string[] part2_split0 = values.Split('"');
+            string[] quoted = key.Split('"');
             // Index 1 is the text between the first pair of double quotes in the key, the quoted
             // version in the sample above; a key with no quote makes this index throw, and so
             // does a key without a comma at index 1.
-            if (part2_split0[1].StartsWith("11."))
+            if (quoted[1].StartsWith("11."))
             {
                 return PIA_PROJECT_VERSION_11; //Microsoft.Office.Interop.MSProject version 11 in .NET GAC
             }
-            else if (part2_split0[1].StartsWith("12."))
+            else if (quoted[1].StartsWith("12."))
             {
                 return PIA_PROJECT_VERSION_12; //Microsoft.Office.Interop.MSProject version 12 in .NET GAC
             }
             // Kept only for the "other version" result; earlier 11 or 12 results leave the
             // previous value in place.
-            project_other_version = part2_split0[1];
+            project_other_version = quoted[1];
             return PIA_PROJECT_OTHER_VERSION; //Microsoft.Office.Interop.MSProject version is neither 11 nor 12
         }
 
@@ -261,11 +256,11 @@ namespace pculib
                 retstr = retstr + "\r\n";
 
                 string subpath = "Software\\Microsoft\\Office\\MS Project\\Addins\\" + key;
-                RegistryKey subkey2 = Registry.CurrentUser.OpenSubKey(subpath);
-                string addinname = subkey2.GetValue("FriendlyName").ToString();
+                RegistryKey addinKey = Registry.CurrentUser.OpenSubKey(subpath);
+                string addinname = addinKey.GetValue("FriendlyName").ToString();
                 retstr = retstr + "Found Addin: " + addinname + "\r\n";
 
-                object addInSafe = subkey2.GetValue("CommandLineSafe");
+                object addInSafe = addinKey.GetValue("CommandLineSafe");
                 if (addInSafe == null)
                 {
                     retstr = retstr + "The Addin is not properly registered because it is missing the CommandLineSafe entry!\r\n";
@@ -273,25 +268,25 @@ namespace pculib
 
                 // The add-in subkey name is used as a ProgID; without a CLSID mapping no location
                 // is reported and no disk check is made.
-                RegistryKey subkey3 = Registry.ClassesRoot.OpenSubKey(key + "\\CLSID");
+                RegistryKey clsidKey = Registry.ClassesRoot.OpenSubKey(key + "\\CLSID");
 
-                if (subkey3 != null)
+                if (clsidKey != null)
                 {
                     //lookup key
-                    string lookupkey3 = subkey3.GetValue("").ToString();
+                    string clsid = clsidKey.GetValue("").ToString();
 
                     //get other side of lookup
                     // An out-of-process server has no InprocServer32 key, and no DLL to look for.
-                    RegistryKey subkey4 = Registry.ClassesRoot.OpenSubKey("CLSID\\" + lookupkey3 + "\\InprocServer32");
-                    if (subkey4 != null)
+                    RegistryKey serverKey = Registry.ClassesRoot.OpenSubKey("CLSID\\" + clsid + "\\InprocServer32");
+                    if (serverKey != null)
                     {
-                        string location4 = subkey4.GetValue("").ToString();
+                        string location = serverKey.GetValue("").ToString();
 
-                        retstr = retstr + "Location: " + location4 + "\r\n";
+                        retstr = retstr + "Location: " + location + "\r\n";
 
                         // A relative path or one holding environment variables is checked as written,
                         // so it can be reported as missing.
-                        if (!System.IO.File.Exists(location4))
+                        if (!System.IO.File.Exists(location))
                         {
                             retstr = retstr + "The Addin was not found on the disk and should be uninstalled!\r\n";
                         }
