@@ -20,8 +20,7 @@ namespace PluginManager
 
         private string GetPluginLocation()
         {
-            string pluginDirectory = "";
-            pluginDirectory = Assembly.GetExecutingAssembly().CodeBase;
+            string pluginDirectory = Assembly.GetExecutingAssembly().CodeBase;
             pluginDirectory = new Uri(pluginDirectory).LocalPath.Replace('\\', '/');
             pluginDirectory = pluginDirectory.Substring(0, pluginDirectory.LastIndexOf('/'));
             pluginDirectory = pluginDirectory.Replace('/', '\\');
@@ -40,8 +39,8 @@ namespace PluginManager
                 try
                 {
                     AssemblyName pluginName = AssemblyName.GetAssemblyName(plugin);
-                    Assembly pluginAss = Assembly.Load(pluginName);
-                    Type[] types = pluginAss.GetTypes();
+                    Assembly pluginAssembly = Assembly.Load(pluginName);
+                    Type[] types = pluginAssembly.GetTypes();
                     // Every non-abstract type implementing the interface is instantiated through
                     // its parameterless constructor and cast to T, so T must be that interface or
                     // a base of it. A type that cannot be created is noted in LastError and the
@@ -53,8 +52,7 @@ namespace PluginManager
                         {
                             try
                             {
-                                object p = Activator.CreateInstance(type);
-                                Plugins.Add((T)p);
+                                Plugins.Add((T)Activator.CreateInstance(type));
                             }
                             catch (Exception ex)
                             {
@@ -63,14 +61,12 @@ namespace PluginManager
                         }
                     }
                 }
-                catch (ReflectionTypeLoadException ex2)
+                catch (ReflectionTypeLoadException ex)
                 {
-                    string message = ex2.Message;
-                    File.WriteAllText("PluginLoader.log", message);
+                    File.WriteAllText("PluginLoader.log", ex.Message);
                 }
-                catch (System.BadImageFormatException ex1)
+                catch (System.BadImageFormatException)
                 {
-                    string message = ex1.Message;
                 }
                 catch (Exception ex)
                 {
