@@ -655,7 +655,7 @@ namespace VeltaRen
     //**********************************************************************************
     public bool IsActualFinishBeforeStart(MSProject.Task task)
     {
-      bool afterActualFinish = false; 
+      bool finishBeforeStart = false; 
       bool summaryTask = GetProjectSummaryTask(task);
       DateTime af = GetProjectActualFinish(task);
       bool ms = GetProjectMilestone(task);
@@ -664,10 +664,10 @@ namespace VeltaRen
       if (!summaryTask && !ms &&
         af != DateTime.MinValue && af < actStart)
       {
-        afterActualFinish = true;
+        finishBeforeStart = true;
       }
 
-      return afterActualFinish;
+      return finishBeforeStart;
     }
     //**********************************************************************************
     public bool IsMissingWBS(MSProject.Task task)
@@ -728,7 +728,7 @@ namespace VeltaRen
     public TaskRelationship GetTaskRelationship(MSProject.Task task, MSProject.Task predTask)
     {
       char[] sep = { ',' };
-      char[] sep2 = { 'F', 'S' };
+      char[] linkTypeLetters = { 'F', 'S' };
       string[] preds;
       string myPred = string.Empty;
       int predID;
@@ -739,19 +739,17 @@ namespace VeltaRen
 
       predID = predTask.ID;
 
-      string predictionString = "";
-
-      predictionString = task.Predecessors;
+      string predecessorsString = task.Predecessors;
       // Entries are comma-separated, for example "3,12SS+2d,Other\7FF". Each entry is a task ID,
       // optionally preceded by a path ending in a backslash and followed by a type code and lag.
-      preds = predictionString.Split(sep);
+      preds = predecessorsString.Split(sep);
 
       foreach (string s in preds)
       {
         // The ID runs from just after the last backslash to the first 'F' or 'S' after it. For
         // example, "Other\7FF" gives 7, and "12SS+2d" gives 12.
         slashID = s.LastIndexOf('\\');
-        endID = s.IndexOfAny(sep2, slashID + 1);
+        endID = s.IndexOfAny(linkTypeLetters, slashID + 1);
 
         if (slashID >= 0 && endID >= 0)
         {
@@ -806,7 +804,7 @@ namespace VeltaRen
     public bool IsFinishToStart(MSProject.Task task, MSProject.Task predTask)
     {
       char[] sep = { ',' };
-      char[] sep2 = { 'F', 'S' };
+      char[] linkTypeLetters = { 'F', 'S' };
       string[] preds;
       string myPred = string.Empty;
       int predID;
@@ -816,15 +814,13 @@ namespace VeltaRen
 
       predID = predTask.ID;
 
-      string predictionString = "";
-
-      predictionString = task.Predecessors;
-      preds = predictionString.Split(sep);
+      string predecessorsString = task.Predecessors;
+      preds = predecessorsString.Split(sep);
 
       foreach (string s in preds)
       {
         slashID = s.LastIndexOf('\\');
-        endID = s.IndexOfAny(sep2, slashID + 1);
+        endID = s.IndexOfAny(linkTypeLetters, slashID + 1);
 
         if (slashID >= 0 && endID >= 0)
         {

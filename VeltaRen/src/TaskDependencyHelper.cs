@@ -19,7 +19,7 @@ namespace VeltaRen
         /// <summary>
         /// Keeps track of non-default task link types (FS, SF, FF, SS) so that the parameter scripts can query the link type
         /// </summary>
-        private Dictionary<string, PjTaskLinkType> taskLineTypes;
+        private Dictionary<string, PjTaskLinkType> taskLinkTypes;
         private List<Task> tasks;
 
         /// <summary>
@@ -63,11 +63,11 @@ namespace VeltaRen
             {
                 // This map is filled only as a side effect of BuildSuccessors. Reading it before
                 // Successors or Predecessors have been accessed yields an empty map.
-                if (taskLineTypes == null)
+                if (taskLinkTypes == null)
                 {
-                    taskLineTypes = new Dictionary<string, PjTaskLinkType>();
+                    taskLinkTypes = new Dictionary<string, PjTaskLinkType>();
                 }
-                return taskLineTypes;
+                return taskLinkTypes;
             }
         }
 
@@ -116,66 +116,66 @@ namespace VeltaRen
                         string[] succList = task.Successors.Split(separators);
                         foreach (string succ in succList)
                         {
-                            string a = succ;
+                            string tag = succ;
                             // A tag without a backslash refers to a task in the same project, so
                             // the task's own project name is prefixed to it.
                             if (!succ.Contains(@"\"))
                             {
-                                a = task.Project + @"\" + a;
+                                tag = task.Project + @"\" + tag;
                             }
                             else if (succ.Contains(@"\"))
                             {
                                 // If the successor task is part of a subproject, we convert to the form "SubProjectName\ID"
-                                a = ConvertSuccessor(succ);
+                                tag = ConvertSuccessor(succ);
                             }
                             // A lag, such as "+2d" in "Plan\8SS+2d", is cut off before the link
                             // type is read.
-                            int lagIdx = a.IndexOfAny(new char[] { '+', '-' }, a.LastIndexOf('\\') + 1);
+                            int lagIdx = tag.IndexOfAny(new char[] { '+', '-' }, tag.LastIndexOf('\\') + 1);
                             if (lagIdx >= 0)
                             {
-                                a = a.Substring(0, lagIdx);
+                                tag = tag.Substring(0, lagIdx);
                             }
                             // FS is the default link type; only other link types are recorded
                             PjTaskLinkType linkType = PjTaskLinkType.pjFinishToStart;
                             // Only tags longer than two characters are checked for a suffix, so a
                             // bare two-character tag is never mistaken for a link type.
-                            if (a.Length > 2)
+                            if (tag.Length > 2)
                             {
                                 // Link-type suffixes such as "SS" are stripped so the remaining
                                 // "Project\ID" text can match a key in idToUniqueID. For example
                                 // "Plan\12SS" becomes "Plan\12" with pjStartToStart.
-                                string lastTwo = a.Substring(a.Length - 2, 2);
+                                string lastTwo = tag.Substring(tag.Length - 2, 2);
                                 switch (lastTwo.ToUpper())
                                 {
                                     case "SS":
-                                        a = a.Substring(0, a.Length - 2);
+                                        tag = tag.Substring(0, tag.Length - 2);
                                         linkType = PjTaskLinkType.pjStartToStart;
                                         break;
                                     case "FF":
-                                        a = a.Substring(0, a.Length - 2);
+                                        tag = tag.Substring(0, tag.Length - 2);
                                         linkType = PjTaskLinkType.pjFinishToFinish;
                                         break;
                                     case "SF":
-                                        a = a.Substring(0, a.Length - 2);
+                                        tag = tag.Substring(0, tag.Length - 2);
                                         linkType = PjTaskLinkType.pjStartToFinish;
                                         break;
                                     case "FS":
-                                        a = a.Substring(0, a.Length - 2);
+                                        tag = tag.Substring(0, tag.Length - 2);
                                         break;
                                 }
                             }
                             // Tags that resolve to no known task are dropped, and a duplicate
                             // successor of the same task is kept only once.
-                            if (idToUniqueID.ContainsKey(a) && !successorIDs.Contains(idToUniqueID[a]))
+                            if (idToUniqueID.ContainsKey(tag) && !successorIDs.Contains(idToUniqueID[tag]))
                             {
                                 // The link type is keyed by the successor's unique ID alone, so
                                 // only the first non-FS link type seen for that successor is kept.
                                 // Later links into it from other predecessors are ignored.
-                                if (linkType != PjTaskLinkType.pjFinishToStart && !TaskLinkTypes.ContainsKey(idToUniqueID[a]))
+                                if (linkType != PjTaskLinkType.pjFinishToStart && !TaskLinkTypes.ContainsKey(idToUniqueID[tag]))
                                 {
-                                    TaskLinkTypes.Add(idToUniqueID[a], linkType);
+                                    TaskLinkTypes.Add(idToUniqueID[tag], linkType);
                                 }
-                                successorIDs.Add(idToUniqueID[a]);
+                                successorIDs.Add(idToUniqueID[tag]);
                             }
                         }
                     }
