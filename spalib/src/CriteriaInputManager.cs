@@ -42,9 +42,8 @@ namespace spalib
 				XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<CriteriaInputItem>));
 				criteriaInputList = (List<CriteriaInputItem>)xmlSerializer.Deserialize(reader);
 			}
-			catch (FileNotFoundException ex)
+			catch (FileNotFoundException)
 			{
-				string errorString = ex.Message;
 				criteriaInputList = new List<CriteriaInputItem>();
 			}
 			finally

@@ -1,5 +1,4 @@
 using System;
-using spalib;
 using spalib.gui;
 using System.Windows.Forms;
 using System.IO;

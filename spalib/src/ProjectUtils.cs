@@ -7,13 +7,6 @@ namespace spalib
     /// </summary>
     public class ProjectUtils
     {
-        private MSProject._MSProject app;
-
-        public ProjectUtils(MSProject._MSProject app)
-        {
-            this.app = app;
-        }
-
         /// <summary>
         /// Shows every task again.
         /// </summary>

@@ -267,12 +267,8 @@ namespace spalib.scorecard
 
 		public int save(List<Criteria> criteriaList, string fileName)
 		{
-            TextWriter writer = null;
-
-            using (StreamWriter v = new StreamWriter(fileName))
+            using (TextWriter writer = new StreamWriter(fileName))
             {
-                writer = v;
-
                 XmlSerializer serializer = new XmlSerializer(typeof(List<Criteria>));
                 serializer.Serialize(writer, criteriaList);
             }

@@ -3,8 +3,6 @@ namespace spalib.scorecard
   using System;
   using System.Collections.Generic;
 
-  using System.Data.SqlClient;
-
   using VeltaRen;
   using MSProject = Microsoft.Office.Interop.MSProject;
 
@@ -69,25 +67,23 @@ namespace spalib.scorecard
       {
         return TotNumTasks;
       }
-      {
-        // Counts are cached per filter name for one scoring run; score clears the cache.
-        if (countersByFilter.ContainsKey(filterName))
-          return (int)countersByFilter[filterName];
+      // Counts are cached per filter name for one scoring run; score clears the cache.
+      if (countersByFilter.ContainsKey(filterName))
+        return countersByFilter[filterName];
 
-        // A name missing from the project's task filter list yields -1, which then becomes the
-        // Matched value.
-        if (!filterNames.Contains(filterName))
-          return -1;
+      // A name missing from the project's task filter list yields -1, which then becomes the
+      // Matched value.
+      if (!filterNames.Contains(filterName))
+        return -1;
 
-        // Applying the filter changes the user's view; score reapplies the all-tasks filter
-        // afterwards.
-        TheApp.FilterApply(filterName, false, "", "");
-        TheApp.SelectSheet();
-        // Tasks is null when the filter matches nothing, so that case counts as zero.
-        int numTasks = TheApp.ActiveSelection.Tasks == null ? 0 : TheApp.ActiveSelection.Tasks.Count;
-        countersByFilter[filterName] = numTasks;
-        return numTasks;
-      }
+      // Applying the filter changes the user's view; score reapplies the all-tasks filter
+      // afterwards.
+      TheApp.FilterApply(filterName, false, "", "");
+      TheApp.SelectSheet();
+      // Tasks is null when the filter matches nothing, so that case counts as zero.
+      int numTasks = TheApp.ActiveSelection.Tasks == null ? 0 : TheApp.ActiveSelection.Tasks.Count;
+      countersByFilter[filterName] = numTasks;
+      return numTasks;
     }
 
     // Checks for circular dependencies in the selected scorecard.
@@ -164,11 +160,11 @@ namespace spalib.scorecard
           // only logged and scoring continues.
           app.ViewApply("&Gantt Chart");
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
           Globals.Log.WriteLogLine(LogType.Error, "Exception in ViewApply");
-          Globals.Log.WriteLogLine(LogType.Error, ex2.Message);
-          Globals.Log.WriteLogLine(LogType.Error, ex2.StackTrace);
+          Globals.Log.WriteLogLine(LogType.Error, ex.Message);
+          Globals.Log.WriteLogLine(LogType.Error, ex.StackTrace);
         }
       }
 
@@ -177,13 +173,10 @@ namespace spalib.scorecard
       PluginManager pluginManager = new PluginManager();
 
       filterNames.Clear();
+      MSProject.List tfl = TheApp.ActiveProject.TaskFilterList;
+      foreach (String filterName in tfl)
       {
-
-        MSProject.List tfl = TheApp.ActiveProject.TaskFilterList;
-        foreach (String filterName in tfl)
-        {
-          filterNames.Add(filterName);
-        }
+        filterNames.Add(filterName);
       }
 
       // Prerequisites are scored first, so they take this run's task total and filter counts.
@@ -328,22 +321,22 @@ namespace spalib.scorecard
       {
         // Bell curve example: Left 50, Middle 10, End 5 gives green 40 to 60, yellow 35 to under
         // 40 and over 60 to 65, red elsewhere.
-        double zone1 = criteria.LeftValue;
-        double zone2 = criteria.MiddleValue;
-        double halfZone3 = criteria.EndValue;
+        double centre = criteria.LeftValue;
+        double halfWidth = criteria.MiddleValue;
+        double yellowWidth = criteria.EndValue;
 
-        // Define the yellow zone
-        double z1hi = zone1 - zone2;
-        double z1lo = zone1 + zone2;
+        // Define the green zone
+        double greenLow = centre - halfWidth;
+        double greenHigh = centre + halfWidth;
 
-        // Define the low green zone
-        double z2hi = z1hi - halfZone3;
-        double z2lo = z1lo + halfZone3;
-        if (realscore >= z1hi && realscore <= z1lo)
+        // Define the yellow zones
+        double yellowLow = greenLow - yellowWidth;
+        double yellowHigh = greenHigh + yellowWidth;
+        if (realscore >= greenLow && realscore <= greenHigh)
           scorecardColor = ScorecardColors.ScorecardGreen;
-        if ((realscore > z1lo) && (realscore <= z2lo))
+        if ((realscore > greenHigh) && (realscore <= yellowHigh))
           scorecardColor = ScorecardColors.ScorecardYellow;
-        if ((realscore < z1hi) && (realscore >= z2hi))
+        if ((realscore < greenLow) && (realscore >= yellowLow))
           scorecardColor = ScorecardColors.ScorecardYellow;
 
       }

@@ -169,7 +169,7 @@ namespace spalib.tools
             foreach (MSProject.Task xTask in tasks)
             {
                 // Skip null tasks and external tasks
-                if (xTask != null && xTask.Subproject.Length <= 0 && !(bool)xTask.ExternalTask)
+                if (xTask != null && xTask.Subproject.Length <= 0 && !xTask.ExternalTask)
                 {
                     // Look up using project + ID
                     lookup.Add(xTask.Project + "\\" + xTask.ID, xTask.UniqueID.ToString());

@@ -62,8 +62,7 @@ namespace spalib.gui.scorecard
             }
             else
             {
-                string strError = "Cannot add more than one document with the same internal name to the document collection";
-                throw new ArgumentException(strError, "document");
+                throw new ArgumentException("Cannot add more than one document with the same internal name to the document collection", "document");
             }
         }
 
@@ -79,8 +78,7 @@ namespace spalib.gui.scorecard
             }
             else
             {
-                string strError = "Attempted to remove a document that was not part of the document collection.";
-                throw new ArgumentException(strError, "document");
+                throw new ArgumentException("Attempted to remove a document that was not part of the document collection.", "document");
             }
         }
 

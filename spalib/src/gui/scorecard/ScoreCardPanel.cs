@@ -593,8 +593,7 @@ namespace spalib.gui.scorecard
                     DateTime.Now.ToString("g");
 
                 Color bgColor = Color.White;
-                int iColor = 0;
-                iColor = bgColor.R | (((int)bgColor.G) << 8) | (((int)bgColor.B) << 16);
+                int iColor = bgColor.R | (((int)bgColor.G) << 8) | (((int)bgColor.B) << 16);
                 slide.Background.Fill.BackColor.RGB = iColor;
                 slide.Background.Fill.ForeColor.RGB = iColor;
 
@@ -625,7 +624,7 @@ namespace spalib.gui.scorecard
                     if (count < 19)
                     {
                         PowerPoint.ShapeRange sRange = slide.Shapes.Paste();
-                        float currentTop = (float)count * (float)(bitmap.Height);
+                        float currentTop = (float)count * bitmap.Height;
                         if (sRange.Top > currentTop)
                         {
                             float subtract = (sRange.Top - vertSpacing - currentTop) * -1;
@@ -679,16 +678,16 @@ namespace spalib.gui.scorecard
             {
                 header += string.Format(" for {0}", app.ActiveProject.Name);
             }
+            // This centres the header between the margins. For example, margins 100 and 750 with a
+            // 250-wide header give (850 - 250) / 2 = 300, so the text spans 300 to 550.
             int centerX = (int)(0.5 * (rect.Right + rect.Left - g.MeasureString(header, Font).Width));
             AppendToLine(g, header, ref centerX, y);
 
-            // This centres the header between the margins. For example, margins 100 and 750 with a
-            // 250-wide header give (850 - 250) / 2 = 300, so the text spans 300 to 550.
+            // Measuring "Xy" covers both ascender and descender height. The extra 5 pixels spaces
+            // the lines apart.
             int lineHeight = (int)g.MeasureString("Xy", Font).Height + 5;
 
             y += lineHeight;
-            // Measuring "Xy" covers both ascender and descender height. The extra 5 pixels spaces
-            // the lines apart.
             left = rect.Left;
 
             if (null != app.ActiveProject && !string.IsNullOrEmpty(app.ActiveProject.Path))

@@ -117,11 +117,11 @@ namespace spalib.gui.scorecard
         		// the green band and EndValue as the extra yellow band on each side. For example,
         		// LeftValue 50, MiddleValue 10 and EndValue 5 give green for 40 to 60, yellow for
         		// 35 to 40 and 60 to 65, and red otherwise.
-        		double middle = crit.LeftValue;
-        		double endValue = crit.MiddleValue;
+        		double centre = crit.LeftValue;
+        		double halfWidth = crit.MiddleValue;
 
-        		double lowerOutsideBound = middle - endValue;
-        		double upperOutsideBound = middle + endValue;
+        		double lowerOutsideBound = centre - halfWidth;
+        		double upperOutsideBound = centre + halfWidth;
 
         		double lowerEndBound = lowerOutsideBound - crit.EndValue;
         		double upperEndBound = upperOutsideBound + crit.EndValue;
@@ -250,19 +250,19 @@ namespace spalib.gui.scorecard
             
             this.Controls.Add(linkMatches);
             
-            Label l = new Label();
-            l.Location = new Point(led.Right + margin, led_y);
+            Label nameLabel = new Label();
+            nameLabel.Location = new Point(led.Right + margin, led_y);
             
-            l.Text = crit.Name;
-            l.Font = font;
-            l.AutoEllipsis = true;
-            this.Controls.Add(l);
+            nameLabel.Text = crit.Name;
+            nameLabel.Font = font;
+            nameLabel.AutoEllipsis = true;
+            this.Controls.Add(nameLabel);
             
-            linkMatches.Location = new Point(right - 62 - linkMatches.Width - margin, l.Top);
+            linkMatches.Location = new Point(right - 62 - linkMatches.Width - margin, nameLabel.Top);
             linkMatches.Anchor = AnchorStyles.Right;
             // The name label fills the space up to the task link, so the link must be positioned
             // first. AutoEllipsis trims long names.
-            l.Size = new Size(linkMatches.Left - l.Left, l.Size.Height);
+            nameLabel.Size = new Size(linkMatches.Left - nameLabel.Left, nameLabel.Size.Height);
 
             toolTip1.IsBalloon = true;
             toolTip1.ShowAlways = true;
@@ -330,7 +330,7 @@ namespace spalib.gui.scorecard
 			editButton.Anchor = AnchorStyles.Right;
 			
 			SetToolTip(linkMatches, "View matching tasks");
-            l.Anchor = AnchorStyles.Left | AnchorStyles.Right;
+            nameLabel.Anchor = AnchorStyles.Left | AnchorStyles.Right;
 
             
 
@@ -499,21 +499,21 @@ namespace spalib.gui.scorecard
             Tasks tasks = app.ActiveProject.Tasks;
 
             PluginManager pm = new PluginManager();
-            IBriveTro ispacrit = pm.LoadCriteriaPlugin(crit.CriteriaId);
-            if (ispacrit == null)
+            IBriveTro plugin = pm.LoadCriteriaPlugin(crit.CriteriaId);
+            if (plugin == null)
             {
                 MessageBox.Show("Unable to load criteria plugin: " + crit.CriteriaId +".  Cannot show filtered tasks.");
                 this.Cursor = Cursors.Default;
                 return;
             }
 
-            if (ispacrit.HasInputs())
+            if (plugin.HasInputs())
             {
-                ispacrit.SetInputs(crit.CriteriaInputs);
+                plugin.SetInputs(crit.CriteriaInputs);
             }
 
-            ispacrit.PerformCalculation((_IProjectDoc)app.ActiveProject, this.filteredTasks);
-            List<int> markedTasks = ispacrit.GetMarkedTasks();
+            plugin.PerformCalculation((_IProjectDoc)app.ActiveProject, this.filteredTasks);
+            List<int> markedTasks = plugin.GetMarkedTasks();
 
             // The dictionary drops duplicate IDs from the plugin and gives constant-time lookups
             // while looping over the tasks.
@@ -607,15 +607,13 @@ namespace spalib.gui.scorecard
 				{
 		            app.ViewApply("&Gantt Chart", missing, missing);
 				}
-		        catch(Exception e1)
+		        catch(Exception ex)
                 {
                     Globals.Log.WriteLogLine(LogType.Error, "Exception in ViewApply");
-                    Globals.Log.WriteLogLine(LogType.Error, e1.Message);
-                    Globals.Log.WriteLogLine(LogType.Error, e1.StackTrace);
+                    Globals.Log.WriteLogLine(LogType.Error, ex.Message);
+                    Globals.Log.WriteLogLine(LogType.Error, ex.StackTrace);
                 }
             }
-		
-		    ProjectUtils u = new ProjectUtils(app);
 		
 		    if(!ProjectUtils.FilterExists(app, strMarkedTasks))
 		    {
@@ -628,7 +626,6 @@ namespace spalib.gui.scorecard
         
         private void infoButtonClicked(object sender, System.EventArgs e)
         {
-        	Button button = (Button)sender;
         	HelpForm help = new HelpForm();
 			help.Show(crit.Description, crit.Name);
         	// The buttons have TabStop off, so focus is sent back to the task link after a click.

@@ -114,7 +114,7 @@ namespace spalib.tools.criticalpath
 
         public int calculatePath(DateTime s, MSProject.Task finishTask)
         {
-            string targeUID = finishTask.UniqueID.ToString();
+            string targetUID = finishTask.UniqueID.ToString();
             DateTime f;
             if (useBaseline)
             {
@@ -132,11 +132,11 @@ namespace spalib.tools.criticalpath
 
             // The chosen task must have been reached during the calculation; otherwise its length
             // cannot be reported.
-            if (cplen.ContainsKey(targeUID))
+            if (cplen.ContainsKey(targetUID))
             {
-                longestPathLength = cplen[targeUID];
-                longestNodes.Add(targeUID);
-                totalPaths = cpstats[targeUID];
+                longestPathLength = cplen[targetUID];
+                longestNodes.Add(targetUID);
+                totalPaths = cpstats[targetUID];
             }
             else
             {
@@ -700,13 +700,13 @@ namespace spalib.tools.criticalpath
 
             paths = new List<List<string>>();
             
-            List<string> astr;
+            List<string> path;
             foreach (string s in cpref[endNode])
             {
-                astr = new List<string>();
-                astr.Add(endNode);
-                paths.Add(astr);
-                process(s, astr);
+                path = new List<string>();
+                path.Add(endNode);
+                paths.Add(path);
+                process(s, path);
             }
 
 

@@ -603,10 +603,10 @@ namespace spalib.tools.criticalpath {
             if (total < 1000) {
                 this.paths = cp.CriticalPaths;
 
-                String temp = buildReport(this.cbShowOnePath.Checked);
+                String reportFile = buildReport(this.cbShowOnePath.Checked);
                 // An empty name means the report could not be written, which has been said.
-                if (temp != "") {
-                    this.webBrowserLongestPath.Url = new Uri(temp);
+                if (reportFile != "") {
+                    this.webBrowserLongestPath.Url = new Uri(reportFile);
                     // The report always goes to the same file name, so a complete refresh, together
                     // with the expires header in buildReport, keeps the browser from showing the
                     // previous run.
@@ -620,9 +620,9 @@ namespace spalib.tools.criticalpath {
                 String verb = "were";
                 if (1 == total)
                     verb = "was";
-                String mstr = "There " + verb + " " + String.Format("{0:#,#}", total) + " path" + plural + " that were tied for the longest path.\r\n";
-                mstr += "Please recalculate with the \"Show One Path Only\" option checked.";
-                MessageBox.Show(mstr);
+                String message = "There " + verb + " " + String.Format("{0:#,#}", total) + " path" + plural + " that were tied for the longest path.\r\n";
+                message += "Please recalculate with the \"Show One Path Only\" option checked.";
+                MessageBox.Show(message);
             }
         }
 
@@ -809,7 +809,7 @@ namespace spalib.tools.criticalpath {
                 }
 
                 // Report numbering starts at 1, so path #1 is index 0 of this.paths.
-                List<String> path = (List<String>) this.paths[pathNum-1];
+                List<String> path = this.paths[pathNum-1];
                 List<MSProject.Task> tasks = this.cp.taskListFromPath(path);
 
                 foreach (MSProject.Task task in tasks) {

@@ -256,9 +256,7 @@ namespace spalib.tools.dependency {
                 return list;
             }
 
-            string nstr = list.Substring(i);
-
-            return nstr;
+            return list.Substring(i);
         }
 
         /// <summary>
@@ -420,17 +418,16 @@ namespace spalib.tools.dependency {
         private string buildReport() {
             StringBuilder sb = new StringBuilder();
 
-            string nts;
-            nts = DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString();
+            string timestamp = DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString();
 
             sb.AppendLine("<HTML>");
             sb.AppendLine("<HEAD>");
-            sb.AppendLine("<TITLE>Belrovel Project Analyzer - Dependency Checker - " + nts + "</TITLE>");
+            sb.AppendLine("<TITLE>Belrovel Project Analyzer - Dependency Checker - " + timestamp + "</TITLE>");
             sb.AppendLine("<meta http-equiv=\"expires\" content=\"-1\" />");
             sb.AppendLine("<link href=\"spa.css\" rel=\"stylesheet\" type=\"text/css\" media=\"all\" />");
             sb.AppendLine("</HEAD>");
             sb.AppendLine("<BODY>");
-            sb.AppendLine(nts);
+            sb.AppendLine(timestamp);
             sb.AppendLine("<br>");
 
             sb.AppendLine("Project File: <b>" + WebUtility.HtmlEncode(project.Name) + "</b>");
@@ -542,8 +539,7 @@ namespace spalib.tools.dependency {
         }
 
         private void webBrowserDC_Navigating(object sender, WebBrowserNavigatingEventArgs e) {
-            Uri u = e.Url;
-            string url = u.OriginalString;
+            string url = e.Url.OriginalString;
             // Only .html files may load, so the report itself opens while other links are
             // cancelled; a data link filters its chain instead.
             if (!url.EndsWith(".html")) {
@@ -562,7 +558,7 @@ namespace spalib.tools.dependency {
 
         private void filter(string path) {
             this.Cursor = Cursors.WaitCursor;
-            List < ErrorTasks > lce = new List < ErrorTasks > ();
+            List < ErrorTasks > errorTasks = new List < ErrorTasks > ();
             // Calculation is switched off while Marked is set task by task. It is restored in
             // finally, but only if it was automatic before.
             MSProject.PjCalculation calculationMethod = project.Application.Calculation;
@@ -586,7 +582,7 @@ namespace spalib.tools.dependency {
                         }
                         t.Marked = false;
                     } catch (COMException) {
-                        lce.Add(new ErrorTasks(t.UniqueID, t.Project, t.Name));
+                        errorTasks.Add(new ErrorTasks(t.UniqueID, t.Project, t.Name));
                         continue;
                     }
                 }
@@ -596,9 +592,9 @@ namespace spalib.tools.dependency {
                 }
             }
 
-            if (lce.Count > 0) {
-                ErrorMarkingForm emf = new ErrorMarkingForm(lce);
-                emf.ShowDialog();
+            if (errorTasks.Count > 0) {
+                ErrorMarkingForm errorMarkingForm = new ErrorMarkingForm(errorTasks);
+                errorMarkingForm.ShowDialog();
             }
 
             // Get the filter working.
@@ -624,7 +620,6 @@ namespace spalib.tools.dependency {
                 }
             }
 
-            new ProjectUtils(project.Application);
             if (!ProjectUtils.FilterExists(project.Application, filterName)) {
                 // Created only when absent: a task filter matching tasks whose Marked field equals
                 // 1, the flag filter() just set.
