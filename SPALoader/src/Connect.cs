@@ -42,7 +42,7 @@ namespace SPALoader
 		/// </summary>
 		public Connect()
 		{
-			Globals.Log.WriteLogLine (LogType.INFO, "Connect()");
+			Globals.Log.WriteLogLine (LogType.Info, "Connect()");
 			// CreateProjectButtons reads these images by index, not by key, so the order of the
 			// Add calls fixes which picture each button gets. Indexes 0 to 3 are the faces for
 			// score, return, help and longest path. Indexes 4 to 7 are their masks.
@@ -77,22 +77,22 @@ namespace SPALoader
 		{
 			try
 			{
-				Globals.Log.WriteLogLine (LogType.INFO, "OnConnection()");
-				Globals.Log.WriteLogLine (LogType.INFO, "Assigning application object");
+				Globals.Log.WriteLogLine (LogType.Info, "OnConnection()");
+				Globals.Log.WriteLogLine (LogType.Info, "Assigning application object");
 				applicationObject = application;
-				Globals.Log.WriteLogLine (LogType.INFO, "Casting to type MSProject");
+				Globals.Log.WriteLogLine (LogType.Info, "Casting to type MSProject");
 				// Every later call on the schedule goes through this cast reference via
 				// MSProjectApp. If the host is not Project, the cast throws, the catch below logs
 				// it, and msp stays null.
 				msp = (MSProject._MSProject)application;
-				Globals.Log.WriteLogLine (LogType.INFO, "Setting add in instance");
+				Globals.Log.WriteLogLine (LogType.Info, "Setting add in instance");
 				addInInstance = addInInst;
-				Globals.Log.WriteLogLine (LogType.INFO, "Evaluating connect mode");
+				Globals.Log.WriteLogLine (LogType.Info, "Evaluating connect mode");
 				// When the add-in is loaded after the host has already started, the host does not
 				// raise OnStartupComplete. It is called here so the startup work still runs.
 				if (connectMode != ext_ConnectMode.ext_cm_Startup)
 				{
-					Globals.Log.WriteLogLine (LogType.INFO, "Calling OnStartupComplete");
+					Globals.Log.WriteLogLine (LogType.Info, "Calling OnStartupComplete");
 					OnStartupComplete(ref custom);
 				}
 
@@ -100,8 +100,8 @@ namespace SPALoader
 			catch (Exception e)
 			{
 
-				Globals.Log.WriteLogLine(LogType.ERROR, e.Message);
-				Globals.Log.WriteLogLine(LogType.ERROR, e.StackTrace);
+				Globals.Log.WriteLogLine(LogType.Error, e.Message);
+				Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
 			}
 		}
 
@@ -118,7 +118,7 @@ namespace SPALoader
 		/// <seealso class='IDTExtensibility2' />
 		public void OnDisconnection(Extensibility.ext_DisconnectMode disconnectMode, ref System.Array custom)
 		{
-			Globals.Log.WriteLogLine (LogType.INFO, "OnDisconnection()");
+			Globals.Log.WriteLogLine (LogType.Info, "OnDisconnection()");
 			// Calling OnBeginShutdown here means the toolbar is removed even when the add-in is
 			// unloaded without the host first raising that event.
 			OnBeginShutdown(ref custom);
@@ -147,15 +147,15 @@ namespace SPALoader
 		{
 
 
-			((Microsoft.Office.Core._CommandBarButton)scoreButton).Picture = ImageToPictureConverter.Convert((Image)imageList.Images[0]);
-			((Microsoft.Office.Core._CommandBarButton)returnButton).Picture = ImageToPictureConverter.Convert((Image)imageList.Images[1]);
-			((Microsoft.Office.Core._CommandBarButton)helpButton).Picture = ImageToPictureConverter.Convert((Image)imageList.Images[2]);
-			((Microsoft.Office.Core._CommandBarButton)longpathButton).Picture = ImageToPictureConverter.Convert((Image)imageList.Images[3]);
+			((Microsoft.Office.Core._CommandBarButton)scoreButton).Picture = ImageToPictureConverter.Convert(imageList.Images[0]);
+			((Microsoft.Office.Core._CommandBarButton)returnButton).Picture = ImageToPictureConverter.Convert(imageList.Images[1]);
+			((Microsoft.Office.Core._CommandBarButton)helpButton).Picture = ImageToPictureConverter.Convert(imageList.Images[2]);
+			((Microsoft.Office.Core._CommandBarButton)longpathButton).Picture = ImageToPictureConverter.Convert(imageList.Images[3]);
 
-			stdole.IPictureDisp mask  = ImageToPictureConverter.Convert((Image)imageList.Images[4]);
-			stdole.IPictureDisp returnMask = ImageToPictureConverter.Convert((Image)imageList.Images[5]);
-			stdole.IPictureDisp helpMask = ImageToPictureConverter.Convert((Image)imageList.Images[6]);
-			stdole.IPictureDisp longpathMask = ImageToPictureConverter.Convert((Image)imageList.Images[7]);
+			stdole.IPictureDisp mask  = ImageToPictureConverter.Convert(imageList.Images[4]);
+			stdole.IPictureDisp returnMask = ImageToPictureConverter.Convert(imageList.Images[5]);
+			stdole.IPictureDisp helpMask = ImageToPictureConverter.Convert(imageList.Images[6]);
+			stdole.IPictureDisp longpathMask = ImageToPictureConverter.Convert(imageList.Images[7]);
 
 			((Microsoft.Office.Core._CommandBarButton)scoreButton).Mask = mask;
 			((Microsoft.Office.Core._CommandBarButton)returnButton).Mask = returnMask;
@@ -175,33 +175,33 @@ namespace SPALoader
 			{
 				clipboardContents = Clipboard.GetDataObject().GetData("System.String", true);
 			}
-			Globals.Log.WriteLogLine(LogType.INFO, "Setting button faces.");
+			Globals.Log.WriteLogLine(LogType.Info, "Setting button faces.");
 
-			Globals.Log.WriteLogLine (LogType.INFO, "Copying score face.");
+			Globals.Log.WriteLogLine (LogType.Info, "Copying score face.");
 			// The copy must come right before its PasteFace, because each copy replaces the image
 			// the previous button used.
-			Clipboard.SetImage((Image)imageList.Images[0]);
-			Globals.Log.WriteLogLine (LogType.INFO, "Pasting score face.");
+			Clipboard.SetImage(imageList.Images[0]);
+			Globals.Log.WriteLogLine (LogType.Info, "Pasting score face.");
 			((Microsoft.Office.Core._CommandBarButton)scoreButton).PasteFace();
 
-			Globals.Log.WriteLogLine (LogType.INFO, "Copying return face.");
-			Clipboard.SetImage((Image)imageList.Images[1]);
-			Globals.Log.WriteLogLine (LogType.INFO, "Pasting return face.");
+			Globals.Log.WriteLogLine (LogType.Info, "Copying return face.");
+			Clipboard.SetImage(imageList.Images[1]);
+			Globals.Log.WriteLogLine (LogType.Info, "Pasting return face.");
 			((Microsoft.Office.Core._CommandBarButton)returnButton).PasteFace();
 
-			Globals.Log.WriteLogLine (LogType.INFO, "Copying help face.");
-			Clipboard.SetImage((Image)imageList.Images[2]);
-			Globals.Log.WriteLogLine (LogType.INFO, "Pasting help face.");
+			Globals.Log.WriteLogLine (LogType.Info, "Copying help face.");
+			Clipboard.SetImage(imageList.Images[2]);
+			Globals.Log.WriteLogLine (LogType.Info, "Pasting help face.");
 			((Microsoft.Office.Core._CommandBarButton)helpButton).PasteFace();
 
-			Globals.Log.WriteLogLine(LogType.INFO, "Copying longest path face.");
-			Clipboard.SetImage((Image)imageList.Images[3]);
-			Globals.Log.WriteLogLine(LogType.INFO, "Pasting longest path face.");
+			Globals.Log.WriteLogLine(LogType.Info, "Copying longest path face.");
+			Clipboard.SetImage(imageList.Images[3]);
+			Globals.Log.WriteLogLine(LogType.Info, "Pasting longest path face.");
 			((Microsoft.Office.Core._CommandBarButton)longpathButton).PasteFace();
 
 			if (clipboardContents != null)
 			{
-				Globals.Log.WriteLogLine(LogType.INFO, "Restoring clipboard contents.");
+				Globals.Log.WriteLogLine(LogType.Info, "Restoring clipboard contents.");
 				// The true argument keeps the restored text on the clipboard after this process
 				// exits.
 				Clipboard.SetDataObject(clipboardContents, true);
@@ -217,10 +217,10 @@ namespace SPALoader
 		/// <param term="CancelDefault"></param>
 		private void scoreButton_Click(Microsoft.Office.Core.CommandBarButton Ctrl, ref bool CancelDefault)
 		{
-			Globals.Log.WriteLogLine(LogType.INFO, "Score button clicked.");
+			Globals.Log.WriteLogLine(LogType.Info, "Score button clicked.");
 			try
 			{
-				Globals.Log.WriteLogLine(LogType.INFO, "Calling KeyManager.AllowRun().");
+				Globals.Log.WriteLogLine(LogType.Info, "Calling KeyManager.AllowRun().");
 				// The license is checked on every click, before anything touches the schedule.
 				// Without a valid key the click ends at the message box.
 				if (!KeyManager.AllowRun())
@@ -228,45 +228,45 @@ namespace SPALoader
 					MessageBox.Show("Belrovel Project Analyzer will not run without a valid license key");
 					return;
 				}
-				Globals.Log.WriteLogLine(LogType.INFO, "About to call IsProjectOpen().");
+				Globals.Log.WriteLogLine(LogType.Info, "About to call IsProjectOpen().");
 				
 				//check to see if we have a project open
 				if (!IsProjectOpen())
 				{
-					Globals.Log.WriteLogLine(LogType.INFO, "Project File is not open, aborting.");
+					Globals.Log.WriteLogLine(LogType.Info, "Project File is not open, aborting.");
 					return;
 				}
 
-				Globals.Log.WriteLogLine(LogType.INFO, "Check to see if we have a score window.");
+				Globals.Log.WriteLogLine(LogType.Info, "Check to see if we have a score window.");
 				// One scorecard form is shared by the score and longest path buttons. It is
 				// created on the first click and reused afterwards. scoreForm_FormClosed sets it
 				// back to null, so the next click builds a new one.
 				if (scoreForm == null)
 				{
-					Globals.Log.WriteLogLine(LogType.INFO, "We don't, create one.");
+					Globals.Log.WriteLogLine(LogType.Info, "We don't, create one.");
 					// Visual styles must be enabled before the form's controls are created, or the
 					// form draws with the classic look.
 					Application.EnableVisualStyles();
                     scoreForm = new ScorecardForm(MSProjectApp);
 
-					Globals.Log.WriteLogLine(LogType.INFO, "Wire up the events.");
+					Globals.Log.WriteLogLine(LogType.Info, "Wire up the events.");
 					scoreForm.FormClosed += new FormClosedEventHandler(this.scoreForm_FormClosed);
 					scoreForm.ReturnHandler += new spalib.gui.scorecard.ScorecardForm.ReturnHandlerDelegate(this.scoreForm_ReturnHandler);
 
-					Globals.Log.WriteLogLine(LogType.INFO, "Enable the return button, disable the score button.");
+					Globals.Log.WriteLogLine(LogType.Info, "Enable the return button, disable the score button.");
 					((Microsoft.Office.Core._CommandBarButton)returnButton).Enabled = true;
 					((Microsoft.Office.Core._CommandBarButton)scoreButton).Enabled = false;
 				}
-				Globals.Log.WriteLogLine(LogType.INFO, "Calling scoreForm.score() from scoreButton_Click.");
+				Globals.Log.WriteLogLine(LogType.Info, "Calling scoreForm.score() from scoreButton_Click.");
 				scoreForm.score();
 				return;
 			}
 
 			catch (Exception e)
 			{
-				Globals.Log.WriteLogLine(LogType.ERROR, "Exception in scoreButton_Click");
-				Globals.Log.WriteLogLine(LogType.ERROR, e.Message);
-				Globals.Log.WriteLogLine(LogType.ERROR, e.StackTrace);
+				Globals.Log.WriteLogLine(LogType.Error, "Exception in scoreButton_Click");
+				Globals.Log.WriteLogLine(LogType.Error, e.Message);
+				Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
 			}
 		}
 
@@ -277,49 +277,49 @@ namespace SPALoader
 		/// <param term="CancelDefault"></param>
 		private void longpathButton_Click(Microsoft.Office.Core.CommandBarButton Ctrl, ref bool CancelDefault)
 		{
-			Globals.Log.WriteLogLine(LogType.INFO, "Longest Path button clicked.");
+			Globals.Log.WriteLogLine(LogType.Info, "Longest Path button clicked.");
 			try
 			{
-				Globals.Log.WriteLogLine(LogType.INFO, "Calling KeyManager.AllowRun().");
+				Globals.Log.WriteLogLine(LogType.Info, "Calling KeyManager.AllowRun().");
 				if (!KeyManager.AllowRun())
 				{
 					MessageBox.Show("Belrovel Project Analyzer will not run without a valid license key");
 					return;
 				}
-				Globals.Log.WriteLogLine(LogType.INFO, "About to call IsProjectOpen().");
+				Globals.Log.WriteLogLine(LogType.Info, "About to call IsProjectOpen().");
 
 				//check to see if we have a project open
 				if (!IsProjectOpen())
 				{
-					Globals.Log.WriteLogLine(LogType.INFO, "Project File is not open, aborting.");
+					Globals.Log.WriteLogLine(LogType.Info, "Project File is not open, aborting.");
 					return;
 				}
 
-				Globals.Log.WriteLogLine(LogType.INFO, "Check to see if we have a score window.");
+				Globals.Log.WriteLogLine(LogType.Info, "Check to see if we have a score window.");
 				if (scoreForm == null)
 				{
-					Globals.Log.WriteLogLine(LogType.INFO, "We don't, create one.");
+					Globals.Log.WriteLogLine(LogType.Info, "We don't, create one.");
 					Application.EnableVisualStyles();
                     scoreForm = new ScorecardForm(MSProjectApp);
 
-					Globals.Log.WriteLogLine(LogType.INFO, "Wire up the events.");
+					Globals.Log.WriteLogLine(LogType.Info, "Wire up the events.");
 					scoreForm.FormClosed += new FormClosedEventHandler(this.scoreForm_FormClosed);
 					scoreForm.ReturnHandler += new spalib.gui.scorecard.ScorecardForm.ReturnHandlerDelegate(this.scoreForm_ReturnHandler);
 
-					Globals.Log.WriteLogLine(LogType.INFO, "Enable the return button, disable the score button.");
+					Globals.Log.WriteLogLine(LogType.Info, "Enable the return button, disable the score button.");
 					((Microsoft.Office.Core._CommandBarButton)returnButton).Enabled = true;
 					((Microsoft.Office.Core._CommandBarButton)scoreButton).Enabled = false;
 				}
-				Globals.Log.WriteLogLine(LogType.INFO, "Calling scoreForm.score() from scoreButton_Click.");
+				Globals.Log.WriteLogLine(LogType.Info, "Calling scoreForm.score() from scoreButton_Click.");
 				scoreForm.longestPath();
 				return;
 			}
 
 			catch (Exception e)
 			{
-				Globals.Log.WriteLogLine(LogType.ERROR, "Exception in scoreButton_Click");
-				Globals.Log.WriteLogLine(LogType.ERROR, e.Message);
-				Globals.Log.WriteLogLine(LogType.ERROR, e.StackTrace);
+				Globals.Log.WriteLogLine(LogType.Error, "Exception in scoreButton_Click");
+				Globals.Log.WriteLogLine(LogType.Error, e.Message);
+				Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
 			}
 		}
 
@@ -332,22 +332,22 @@ namespace SPALoader
 			try
 			{
 				//check to see if we have a project open
-				Globals.Log.WriteLogLine(LogType.ERROR, "In IsProjectOpen(), checking for null ActiveProject");
+				Globals.Log.WriteLogLine(LogType.Error, "In IsProjectOpen(), checking for null ActiveProject");
 				// This reads MSProjectApp, so it depends on OnConnection having stored the host
 				// object.
 				if (MSProjectApp.ActiveProject == null) 
 				{
-					Globals.Log.WriteLogLine(LogType.ERROR, "ActiveProject is null");
+					Globals.Log.WriteLogLine(LogType.Error, "ActiveProject is null");
 					System.Windows.Forms.MessageBox.Show("Please open the project you wish to score", Globals.ApplicationTitle);
 					return false;
 				}
-				Globals.Log.WriteLogLine(LogType.ERROR, "Done with IsProjectOpen()");
+				Globals.Log.WriteLogLine(LogType.Error, "Done with IsProjectOpen()");
 			}
 			catch (Exception e)
 			{
-				Globals.Log.WriteLogLine(LogType.ERROR, "Exception in IsProjectOpen");
-				Globals.Log.WriteLogLine(LogType.ERROR, e.Message);
-				Globals.Log.WriteLogLine(LogType.ERROR, e.StackTrace);
+				Globals.Log.WriteLogLine(LogType.Error, "Exception in IsProjectOpen");
+				Globals.Log.WriteLogLine(LogType.Error, e.Message);
+				Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
 			}
 			return true;
 		}
@@ -376,9 +376,9 @@ namespace SPALoader
 			}
 			catch(Exception ee)
 			{
-				Globals.Log.WriteLogLine(LogType.ERROR, "Exception in scorecardFormClosed");
-				Globals.Log.WriteLogLine(LogType.ERROR, ee.Message);
-				Globals.Log.WriteLogLine(LogType.ERROR, ee.StackTrace);
+				Globals.Log.WriteLogLine(LogType.Error, "Exception in scorecardFormClosed");
+				Globals.Log.WriteLogLine(LogType.Error, ee.Message);
+				Globals.Log.WriteLogLine(LogType.Error, ee.StackTrace);
 			}
 		}
 		/// <summary>
@@ -395,7 +395,7 @@ namespace SPALoader
 				if (scoreForm == null)
 				{
 					((Microsoft.Office.Core._CommandBarButton)scoreButton).Enabled = true;
-					Globals.Log.WriteLogLine(LogType.ERROR, "In returnButton_Click, enabling score button");
+					Globals.Log.WriteLogLine(LogType.Error, "In returnButton_Click, enabling score button");
 				}
 				//check to see if we have a project open
 				if (!IsProjectOpen())
@@ -405,9 +405,9 @@ namespace SPALoader
 			}
 			catch (Exception e)
 			{
-				Globals.Log.WriteLogLine(LogType.ERROR, "Exception in returnButton_Click");
-				Globals.Log.WriteLogLine(LogType.ERROR, e.Message);
-				Globals.Log.WriteLogLine(LogType.ERROR, e.StackTrace);
+				Globals.Log.WriteLogLine(LogType.Error, "Exception in returnButton_Click");
+				Globals.Log.WriteLogLine(LogType.Error, e.Message);
+				Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
 			}
 		}
 
@@ -430,9 +430,9 @@ namespace SPALoader
 			}
 			catch(Exception e)
 			{
-				Globals.Log.WriteLogLine(LogType.ERROR, "Help_Click");
-				Globals.Log.WriteLogLine(LogType.ERROR, e.Message);
-				Globals.Log.WriteLogLine(LogType.ERROR, e.StackTrace);
+				Globals.Log.WriteLogLine(LogType.Error, "Help_Click");
+				Globals.Log.WriteLogLine(LogType.Error, e.Message);
+				Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
 			}
 		}
 
@@ -446,7 +446,7 @@ namespace SPALoader
 		/// <seealso class='IDTExtensibility2' />
 		public void OnBeginShutdown(ref System.Array custom)
 		{
-			Globals.Log.WriteLogLine(LogType.INFO, "OnBeginShutdown()");
+			Globals.Log.WriteLogLine(LogType.Info, "OnBeginShutdown()");
 			try
 			{
 				// A null score button means no buttons were set up, so the toolbar is looked up
@@ -492,8 +492,8 @@ namespace SPALoader
 			}
 			catch (Exception e)
 			{
-				Globals.Log.WriteLogLine(LogType.ERROR, e.Message);
-				Globals.Log.WriteLogLine(LogType.ERROR, e.StackTrace);
+				Globals.Log.WriteLogLine(LogType.Error, e.Message);
+				Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
 			}
 		}
 

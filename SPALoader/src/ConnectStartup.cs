@@ -20,7 +20,7 @@ namespace SPALoader
 		/// <seealso class='IDTExtensibility2' />
 		public void OnStartupComplete(ref System.Array custom)
 		{
-			Globals.Log.WriteLogLine(LogType.INFO, "OnStartupComplete()");
+			Globals.Log.WriteLogLine(LogType.Info, "OnStartupComplete()");
 			try
 			{
 				CommandBars cmdBars = (CommandBars)applicationObject.GetType().InvokeMember("CommandBars", BindingFlags.GetProperty, null, applicationObject, null);
@@ -55,7 +55,7 @@ namespace SPALoader
 				catch (Exception e)
 				{
 					// Without faces the buttons still work with their captions.
-					Globals.Log.WriteLogLine(LogType.ERROR, "Could not set the button faces: " + e.Message);
+					Globals.Log.WriteLogLine(LogType.Error, "Could not set the button faces: " + e.Message);
 				}
 
 				scoreButton.Click += new _CommandBarButtonEvents_ClickEventHandler(scoreButton_Click);
@@ -67,8 +67,8 @@ namespace SPALoader
 			}
 			catch (Exception e)
 			{
-				Globals.Log.WriteLogLine(LogType.ERROR, e.Message);
-				Globals.Log.WriteLogLine(LogType.ERROR, e.StackTrace);
+				Globals.Log.WriteLogLine(LogType.Error, e.Message);
+				Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
 			}
 		}
 

@@ -1,3 +1,3 @@
 namespace spalib {
-	public enum LogType { Verbose, Info, Warning, Error, Off, INFO = Info, ERROR = Error };
+	public enum LogType { Verbose, Info, Warning, Error, Off };
 }
