@@ -195,6 +195,7 @@ namespace Tests
                 string text = File.ReadAllText(damaged);
                 List<Criteria> partial = new List<Criteria>();
                 Assert.False(new ScorecardFile().open(ref partial, damaged));
+                Assert.Empty(partial);
                 Assert.Equal(text, File.ReadAllText(damaged));
             }
             finally

@@ -43,6 +43,7 @@ namespace spalib.scorecard
 		public bool open(ref List<Criteria> criteriaList, string scorecardFileName)
 		{
 			Criteria newCriteria = null;
+			int countBefore = criteriaList.Count;
 
 			try
 			{
@@ -194,11 +195,12 @@ namespace spalib.scorecard
 			}
 			catch (System.Exception e)
 			{
-				// Load errors are logged and not rethrown. The file is not marked open, and the
-				// partial list is not saved over it with presets.
+				// Load errors are logged and not rethrown. The file is not marked open nor rewritten
+				// with presets, and the criteria read before the error leave the list again.
 				Globals.Log.WriteLogLine(LogType.Error, e.Message);
 				Globals.Log.WriteLogLine(LogType.Error, e.StackTrace);
 				Globals.Log.Flush();
+				criteriaList.RemoveRange(countBefore, criteriaList.Count - countBefore);
 				return false;
 			}
 
